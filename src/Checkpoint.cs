@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no behaviour.
+/// </summary>
+public class Checkpoint : MonoBehaviour {
+
+	void Start () {
+	}
+
+	void Update () {
+	}
+}

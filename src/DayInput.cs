@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Start and Update are empty, so this component does nothing.
+/// </summary>
+public class DayInput : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+
+    }
+}
