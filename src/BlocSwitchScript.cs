@@ -10,10 +10,10 @@ public class BlocSwitchScript : MonoBehaviour
 
 	[HideInInspector] public BlocScript currentDroppedBloc;
 
-	public Messenger onDrop;
-	public Messenger[] onDropElements;
-	public Messenger[] onRemoveElements;
-	public Messenger onRemove;
+	public MONO_Messenger onDrop;
+	public MONO_Messenger[] onDropElements;
+	public MONO_Messenger[] onRemoveElements;
+	public MONO_Messenger onRemove;
 
 	private bool unavailble;
 

@@ -8,6 +8,8 @@ using Trollpants.CloudOnce.Internal;
 public class Controls : MonoBehaviour {
 	public LayerMask defaultLayer;
 	public static Controls Instance;
+	[HideInInspector]
+	public bool spottedByCamera;
 	private bool endedBeta;
 	public GameObject currentGround;
 	public Transform pandoraDonationBox;
@@ -1646,7 +1648,7 @@ public class Controls : MonoBehaviour {
         ShowPauseButton(true);
     }
 
-    public void PlayDialog(string[] clipNames, float delay, bool canBeRepeated = false, bool interrupt = false)
+    public void PlayDialog(string[] clipNames, float delay = 0f, bool canBeRepeated = false, bool interrupt = false)
     {
         InGameUIManager.Instance.PlayDialog(clipNames, delay, canBeRepeated, interrupt, false);
     }
@@ -4540,6 +4542,27 @@ public class Controls : MonoBehaviour {
         if (vibrationSupported)
         {
         }
+    }
+
+    /// <summary>
+    /// The point the security cameras shoot at: the Mesh_ForCameras child that they already watch.
+    /// </summary>
+    public Vector3 GetShootTargetPosition()
+    {
+        return transform.FindChild("Mesh_ForCameras").position;
+    }
+
+    /// <summary>
+    /// Listeners of the security cameras' detection and cleared events.
+    /// </summary>
+    public void OnPlayerSpotted()
+    {
+        spottedByCamera = true;
+    }
+
+    public void OnPlayerCleared()
+    {
+        spottedByCamera = false;
     }
 
     /// <summary>

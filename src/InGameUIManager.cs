@@ -26,7 +26,9 @@ public class InGameUIManager : MonoBehaviour {
         GunPickup,
         JetPackPickup,
         JetpackIsBroken,
-        WallpaperSavedToGallery
+        WallpaperSavedToGallery,
+        PlayerCleared,
+        PlayerDetectedByCamera
 	};
 
 	public enum Tutorials { NONE, TAZER, JUMP, HEALTH };
@@ -193,7 +195,7 @@ public class InGameUIManager : MonoBehaviour {
         transform.FindChild("Camera").GetComponent<Camera>().enabled = !(state);
     }
 
-	public void ShowNotification(NotificationType _type, NotificationColor _color, float delay, float duration) {
+	public void ShowNotification(NotificationType _type, NotificationColor _color, float delay = 0f, float duration = 2f) {
 		// The same notification type is not restarted while it is showing, which keeps repeated
 		// pickups from flickering the panel. A different type replaces the one on screen at once.
 		if (m_currentNotification == NotificationType.None || m_currentNotification != _type) {
@@ -716,7 +718,7 @@ public class InGameUIManager : MonoBehaviour {
 	/// A positive delay hands the whole request to a DelayedDialog object and queues nothing now.
 	/// clipNames must then have at least one entry, because its first name forms the object name.
 	/// </summary>
-	public void PlayDialog(string[] clipNames, float delay, bool canRepeat, bool interrupt = false, bool isReplay = false) {
+	public void PlayDialog(string[] clipNames, float delay = 0f, bool canRepeat = false, bool interrupt = false, bool isReplay = false) {
 		if (delay <= 0.0f) {
             if (dialogsQueue == null)
             {

@@ -75,8 +75,8 @@ public class InterrupteurController : MonoBehaviour {
     /// <summary>
     /// Sent in array order before anything else happens on activation.
     /// </summary>
-    public Messenger[] messagesOnActivate;
-    public Messenger[] messagesOnDeactivate;
+    public MONO_Messenger[] messagesOnActivate;
+    public MONO_Messenger[] messagesOnDeactivate;
 
     public GameObject[] objectsToActivate;
     public GameObject[] objectsToEnableOnly;

@@ -366,13 +366,13 @@ public class LaserCameraController : MonoBehaviour
 	//Callback of the event invockation
 	public void ShowClearedNotification ()
 	{
-		InGameUIManager.Instance.ShowNotification(InGameUIManager.NotificationType.PlayerCleared , InGameUIManager.NotificationColor.Blue , 0.1f , 1f , false);
+		InGameUIManager.Instance.ShowNotification(InGameUIManager.NotificationType.PlayerCleared , InGameUIManager.NotificationColor.Blue , 0.1f , 1f);
 	}
 
 	//Callback of the event invockation
 	public void ShowSpottedNotification ()
 	{
-		InGameUIManager.Instance.ShowNotification(InGameUIManager.NotificationType.PlayerDetectedByCamera , InGameUIManager.NotificationColor.Red , 0f , 1f , false);
+		InGameUIManager.Instance.ShowNotification(InGameUIManager.NotificationType.PlayerDetectedByCamera , InGameUIManager.NotificationColor.Red , 0f , 1f);
 	}
 
 	//Activate the camera

@@ -1,0 +1,150 @@
+// Stand-in for NGUI 3's UICamera, key navigation, event forwarding, dragging, scroll view and table (Tasharen Entertainment, absent here).
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+    static GameObject sSelected;
+
+    public static GameObject hoveredObject { get; set; }
+    public static bool disableController;
+    public static RaycastHit lastHit;
+
+    public bool useMouse = true;
+
+    public static GameObject selectedObject
+    {
+        get { return sSelected; }
+        set
+        {
+            if (sSelected == value) return;
+            GameObject old = sSelected;
+            sSelected = value;
+            if (old != null) old.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+            if (value != null && sSelected == value) value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
+
+public class UIKeyNavigation : MonoBehaviour
+{
+    public enum Constraint
+    {
+        None,
+        Vertical,
+        Horizontal,
+        Explicit,
+    }
+
+    public Constraint constraint = Constraint.None;
+    public GameObject onUp;
+    public GameObject onDown;
+    public GameObject onLeft;
+    public GameObject onRight;
+    public GameObject onClick;
+}
+
+public class UIForwardEvents : MonoBehaviour
+{
+    public GameObject target;
+
+    void OnClick() { Forward("OnClick", null); }
+    void OnPress(bool isPressed) { Forward("OnPress", isPressed); }
+    void OnDrag(Vector2 delta) { Forward("OnDrag", delta); }
+    void OnDrop(GameObject go) { Forward("OnDrop", go); }
+    void OnSelect(bool selected) { Forward("OnSelect", selected); }
+    void OnSubmit() { Forward("OnSubmit", null); }
+
+    void Forward(string message, object arg)
+    {
+        if (target != null && target != gameObject) target.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+    }
+}
+
+public class UIDragObject : MonoBehaviour
+{
+    void OnDrag(Vector2 delta)
+    {
+        if (enabled) transform.localPosition += (Vector3)delta;
+    }
+}
+
+public class UIDragScrollView : MonoBehaviour
+{
+    public UIScrollView scrollView;
+
+    void Start()
+    {
+        if (scrollView == null) scrollView = GetComponentInParent<UIScrollView>();
+    }
+}
+
+public class UIScrollView : MonoBehaviour
+{
+    const float kPixelsPerStep = 25f;
+
+    Vector3 mStart;
+    bool mHasStart;
+
+    void Awake() { Remember(); }
+
+    void Remember()
+    {
+        if (mHasStart) return;
+        mStart = transform.localPosition;
+        mHasStart = true;
+    }
+
+    public void ResetPosition()
+    {
+        Remember();
+        transform.localPosition = mStart;
+    }
+
+    public void Scroll(float delta)
+    {
+        Remember();
+        transform.localPosition += new Vector3(0f, -delta * kPixelsPerStep, 0f);
+    }
+}
+
+public class UITable : UIWidgetContainer
+{
+    bool mReposition;
+
+    public bool repositionNow
+    {
+        set
+        {
+            if (!value) return;
+            mReposition = true;
+            enabled = true;
+        }
+    }
+
+    void Start()
+    {
+        Reposition();
+        enabled = false;
+    }
+
+    void LateUpdate()
+    {
+        if (mReposition) Reposition();
+        enabled = false;
+    }
+
+    // Lays the active children out in one column, top to bottom, each as tall as its tallest widget.
+    public virtual void Reposition()
+    {
+        mReposition = false;
+        float y = 0f;
+        foreach (Transform child in transform)
+        {
+            if (!child.gameObject.activeSelf) continue;
+            child.localPosition = new Vector3(child.localPosition.x, y, child.localPosition.z);
+            float height = 0f;
+            foreach (UIWidget w in child.GetComponentsInChildren<UIWidget>(true)) height = Mathf.Max(height, w.height);
+            y -= height;
+        }
+    }
+}

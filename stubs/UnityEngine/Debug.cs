@@ -1,0 +1,35 @@
+// Stand-in for UnityEngine.Debug (Unity 5 engine, absent here): prints to the console.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static int errorCount;
+
+        public static void Log(object message)
+        {
+            Console.WriteLine(message ?? "Null");
+        }
+
+        public static void Log(object message, Object context)
+        {
+            Log(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("Warning: " + (message ?? "Null"));
+        }
+
+        public static void LogError(object message)
+        {
+            errorCount++;
+            Console.WriteLine("Error: " + (message ?? "Null"));
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
+        {
+        }
+    }
+}
