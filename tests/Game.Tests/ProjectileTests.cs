@@ -6,9 +6,7 @@ public class ProjectileTests : TestHost
     [Fact]
     public void ACameraShotDamagesThePlayerItIsAimedAt()
     {
-        Scenes.Register();
-        Application.LoadLevel(1);
-        Engine.Step(5);
+        LoadLevel(1);
         var origin = new GameObject("ProjectileOrigin");
         origin.transform.position = Controls.Instance.GetShootTargetPosition() + new Vector3(0f, 2f, 10f);
         origin.transform.LookAt(Controls.Instance.GetShootTargetPosition());

@@ -4,19 +4,6 @@ using Xunit;
 // The start as example/ joins it: the menu scene, New Game and Continue.
 public class StartTests : TestHost
 {
-    static void StartMenu()
-    {
-        Scenes.Register();
-        Application.LoadLevel("Menu");
-        Engine.Step(90);
-    }
-
-    static void StepUntilLevel(int level)
-    {
-        for (int i = 0; i < 600 && Application.loadedLevel != level; i++) Engine.Step();
-        Engine.Step(30);
-    }
-
     [Fact]
     public void FirstLaunchShowsTheMainMenuAndNewGameStartsLevelOneAtItsSpawn()
     {

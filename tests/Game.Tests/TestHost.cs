@@ -16,6 +16,28 @@ public abstract class TestHost : IDisposable
         PlayerPrefs.DeleteAll();
     }
 
+    // The menu scene as example/ builds it, after its first frames.
+    protected static void StartMenu()
+    {
+        Scenes.Register();
+        Application.LoadLevel("Menu");
+        Engine.Step(90);
+    }
+
+    // A level loaded directly (without the menu), with its player rig, after its first frames.
+    protected static void LoadLevel(int level)
+    {
+        Scenes.Register();
+        Application.LoadLevel(level);
+        Engine.Step(5);
+    }
+
+    protected static void StepUntilLevel(int level)
+    {
+        for (int i = 0; i < 600 && Application.loadedLevel != level; i++) Engine.Step();
+        Engine.Step(30);
+    }
+
     public void Dispose()
     {
         Engine.Reset();
