@@ -102,6 +102,7 @@ public static partial class Scenes
         var root = new GameObject("InGameUI", typeof(AudioSource), typeof(InGameUIManager));
         var ui = root.GetComponent<InGameUIManager>();
         ui.dialogController = root.GetComponent<AudioSource>();
+        ui.m_currentDialogsToPlay = new System.Collections.Generic.List<AudioClip>(); // a serialized list: empty, not null
         ui.currentObjectiveColor = Color.white;
         ui.accomplishedObjectiveColor = Color.green;
         ui.newObjectiveDuration = 4f;

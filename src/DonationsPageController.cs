@@ -54,17 +54,18 @@ public class DonationsPageController : MonoBehaviour
     public void SmallDonation()
     {
         // Each button buys one fixed product id through the Android purchase manager.
+        MenuController.GetInstance().ShowPleaseWait("PleaseWait", false);
         AndroidInAppPurchaseManager.Instance.Purchase("donation");
     }
 
     public void RegularDonation()
     {
+        MenuController.GetInstance().ShowPleaseWait("PleaseWait", false);
         AndroidInAppPurchaseManager.Instance.Purchase("donation5");
     }
 
     public void LargeDonation()
     {	
-        // Only the large donation shows the wait dialog.
         MenuController.GetInstance().ShowPleaseWait("PleaseWait", false);
         AndroidInAppPurchaseManager.Instance.Purchase("donation20");
 
