@@ -1010,7 +1010,7 @@ public class Controls : MonoBehaviour {
 	    characterControlRect.width = Screen.width / 3;
 	    characterControlRect.height = Screen.height;
 
-	    jumpRect = new Rect(Screen.width * 0.7f, Screen.height * 0.7f, Screen.width * 0.3f, Screen.height * 0.3f);
+	    jumpRect = new Rect(Screen.width * 0.7f, 0f, Screen.width * 0.3f, Screen.height * 0.3f);
         
         if (GUIController.Instance != null)
         {

@@ -217,9 +217,9 @@ public class FootStepController : MonoBehaviour {
         }
         m_playFootstepRoutine = null;
         // Resetting here makes the next StartFootsteps begin on the base interval and the right
-        // foot.
+        // foot (the flag flips before each step).
         m_currentFootstepInterval = m_baseInterval;
-        isRightFootstep = true;
+        isRightFootstep = false;
 
         Debug.Log("Stop Footsteps!");
     }
