@@ -29,7 +29,7 @@ public static partial class Scenes
         controls.deathSounds = new[] { Sound("Death") };
         player.GetComponent<SoundController>().Footsteps = new[] { Sound("Footstep", 0.3f) };
         Child(player, "Music", typeof(AudioSource));
-        Child(player, "Mesh_ForCameras");
+        Child(player, "Mesh_ForCameras", typeof(MeshRenderer));
         var steps = Child(player, "Foot", typeof(FootStepController)).GetComponent<FootStepController>();
         steps.m_metalSounds = steps.m_rockySounds = steps.m_waterSounds = steps.m_woodSounds = steps.m_grassSounds = new[] { Sound("Footstep", 0.3f) };
         steps.m_metalReceptionSounds = steps.m_rockyReceptionSounds = steps.m_waterReceptionSounds = steps.m_woodReceptionSounds =

@@ -1266,8 +1266,8 @@ public class LaserCameraController : MonoBehaviour
         {
 			//get the specific wait time of the current view angle 
             float _waitHere = m_currentViewAngle.waitHere;
-			//if the time is negative, it means the should never wait. THere is no new view angle. The ofther condition allows the camera to not have to wait indefinitely if there is only one angle.
-            if(_waitHere > -1 && m_viewAnglesToUse.Count > 1 )
+			//if the time is negative, it means the should never wait. THere is no new view angle. The ofther condition spares a camera with only one angle the wait, except in warning, where the wait's end checks the warning timeout.
+            if(_waitHere > -1 && (m_viewAnglesToUse.Count > 1 || m_currentBehavior == CameraBahavior.WARNING))
             {
 				//increment the timer waited
                 m_waited += Time.deltaTime;
