@@ -54,15 +54,15 @@ public class ServicesTests : TestHost, IDisposable
         Engine.Step(60);
         Assert.True(MenuController.LoggedIn);
         Assert.Equal("Player", SignInButton.valueLabel.text);
-        Assert.Equal("SignOut", SignInButton.titleLabel.text);
+        Assert.Equal(Localization.Get("SignOut"), SignInButton.titleLabel.text);
 
         OpenAccountOptions();
         Scenes.Click(Btn.SIGN_IN_OUT);
         Engine.Step();
         Assert.False(MenuController.LoggedIn);
         Assert.False(Cloud.Provider.IsSignedIn);
-        Assert.Equal("Guest", SignInButton.valueLabel.text);
-        Assert.Equal("SignIn", SignInButton.titleLabel.text);
+        Assert.Equal(Localization.Get("Guest"), SignInButton.valueLabel.text);
+        Assert.Equal(Localization.Get("SignIn"), SignInButton.titleLabel.text);
     }
 
     [Fact]
