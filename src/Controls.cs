@@ -4539,8 +4539,10 @@ public class Controls : MonoBehaviour {
 
     public static void Vibrate()
     {
-        if (vibrationSupported)
+        // The options page saves the player's choice as Vibration_Enabled, on until turned off.
+        if (vibrationSupported && (!PlayerPrefs.HasKey("Vibration_Enabled") || PlayerPrefsExtensions.GetBool("Vibration_Enabled")))
         {
+            Handheld.Vibrate();
         }
     }
 

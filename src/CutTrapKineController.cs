@@ -23,10 +23,12 @@ public class CutTrapKineController : MonoBehaviour
 
     public void Vibrate1()
     {
+        Controls.Vibrate();
     }
 
     public void Vibrate2()
     {
+        Controls.Vibrate();
     }
 
     void Start()

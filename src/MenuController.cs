@@ -550,7 +550,7 @@ public class MenuController : MonoBehaviour
         {
             // "Show_UI" stores the inverse of screenshot mode. The first run writes true, meaning
             // the UI is shown.
-            m_screenshotsMode = !PlayerPrefsExtensions.GetBool("Show_UI");
+            ScreenshotMode = m_screenshotsMode = !PlayerPrefsExtensions.GetBool("Show_UI");
         }
         else
         {

@@ -616,10 +616,11 @@ public class OptionsController : MonoBehaviour
         PlayerPrefsExtensions.SetBool("Reflections_Mode", m_reflectionsEnabled);
 
         // The coroutine waits two frames so the new resolution is in place before the UI root and
-        // control rects are recomputed.
-        StartCoroutine("ResolutionChangeRoutine");
+        // control rects are recomputed. It runs on the menu controller: Awake hides this page right
+        // after this call, which would stop a coroutine of the page's own.
+        GetComponentInParent<MenuController>().StartCoroutine(ResolutionChangeRoutine());
         if(m_availableResolutions == null || m_availableResolutions.Count <= 0){
-            m_availableResolutions.Add(Screen.currentResolution);
+            m_availableResolutions = new List<Resolution> { Screen.currentResolution };
         }
         // An index past the list, for example one saved before the list was replaced, skips the
         // resolution change. It is still saved below.
@@ -857,6 +858,7 @@ public class OptionsController : MonoBehaviour
     {
         MenuController.ScreenshotMode = !MenuController.ScreenshotMode;
         m_screenshotModeButton.SetValue((!MenuController.ScreenshotMode).ToString());
+        PlayerPrefsExtensions.SetBool("Show_UI", !MenuController.ScreenshotMode);
     }
 
     /// <summary>
@@ -1034,6 +1036,8 @@ public class OptionsController : MonoBehaviour
         m_languageButton.SetValue(Localization.language);
         // The other labels are set again so they are rebuilt after the language changes.
         m_subtitlesButton.SetValue(m_subtitlesEnabled.ToString());
+        m_vibrationButton.SetValue(m_vibrationEnabled.ToString());
+        m_screenshotModeButton.SetValue((!MenuController.ScreenshotMode).ToString());
         m_invertXButton.SetValue(m_invertX.ToString());
         m_invertYButton.SetValue(m_invertY.ToString());
     }
