@@ -8,7 +8,7 @@ public static partial class Scenes
 {
     static void BuildMenu()
     {
-        GameObject camera = Inactive(null, "Main Camera", typeof(Camera));
+        GameObject camera = Inactive(null, "Main Camera", typeof(Camera), typeof(AudioSource));
         camera.tag = "MainCamera";
 
         GameObject root = Inactive(null, "MenuController", typeof(MenuController), typeof(AudioSource));
@@ -90,6 +90,10 @@ public static partial class Scenes
 
         menu.m_recordingsHolder = MenuTween<TweenPosition>(Inactive(root, "Recordings", typeof(UIPanel), typeof(RecordingsPageController)), 0.4f);
         menu.m_recordingsHolder.GetComponent<RecordingsPageController>().m_backButton = MenuButton(menu.m_recordingsHolder, Btn.BACK);
+        // Its chapter tabs, as the menu needs them to open the page (the recordings themselves are not built).
+        menu.m_recordingsHolder.GetComponent<RecordingsPageController>().chaptersTabs = Array.ConvertAll(new[] { Btn.CHAPTER_1_RECORDINGS,
+            Btn.CHAPTER_2_RECORDINGS, Btn.CHAPTER_3_RECORDINGS, Btn.CHAPTER_4_RECORDINGS, Btn.CHAPTER_5_RECORDINGS },
+            type => MenuButton(menu.m_recordingsHolder, type, typeof(UIToggle)).gameObject);
 
         menu.m_loadingHolder = MenuTween<TweenAlpha>(Inactive(root, "Loading", typeof(UIPanel)), 0.2f);
         menu.m_pleaseWait = Child(root, "PleaseWait", typeof(UIPanel));
@@ -105,8 +109,25 @@ public static partial class Scenes
         menu.m_popupController.m_occluder = MenuTween<TweenAlpha>(Child(popup, "Occluder", typeof(UIPanel)), 0.3f);
         menu.m_popupController.m_specificElements = Child(popup, "SpecificElements");
 
+        // The end-of-game thank-you pages: MenuScript finds its objects by path under 2DGUI/Camera/Anchor.
+        GameObject gui2D = Inactive(null, "2DGUI", typeof(AudioSource));
+        var script = gui2D.AddComponent<MenuScript>();
+        GameObject anchor = Child(Child(gui2D, "Camera"), "Anchor");
+        Anim(Child(anchor, "MainMenu"), "HideMainMenu", "ShowMainMenu");
+        Anim(Child(anchor, "Exit"), "HideExitButton", "ShowExitButton");
+        Child(anchor, "BackButton");
+        Child(anchor, "Rate");
+        Child(anchor, "Donate");
+        script.continueButton = Child(anchor, "Continue");
+        script.wallpaperOk = Child(anchor, "WallpaperOk");
+        script.adExplanation = Inactive(anchor, "AdExplanation");
+        ThankYouPanel(anchor, "ThankYouPanel", script.OkEndGamePressed);
+        script.thankYouEndDemoPanel = ThankYouPanel(anchor, "ThankYouDemoPanel", script.OkEndDemoPressed);
+        script.thankYouEndDemoPanel.SetActive(false);
+
         camera.SetActive(true);
         root.SetActive(true);
+        gui2D.SetActive(true);
         menu.m_menuMusic.Play(); // the music's play-on-awake
     }
 
@@ -129,6 +150,17 @@ public static partial class Scenes
         option.titleLabel = Child(option.gameObject, "Title", typeof(UILabel)).GetComponent<UILabel>();
         option.valueLabel = Child(option.gameObject, "Value", typeof(UILabel)).GetComponent<UILabel>();
         return option;
+    }
+
+    // A thank-you page: its show/hide animations, its two localized texts and its OK button.
+    static GameObject ThankYouPanel(GameObject parent, string name, EventDelegate.Callback ok)
+    {
+        GameObject panel = Child(parent, name);
+        Anim(panel, "ShowDonationsPanel", "HideDonationsPanel");
+        Child(panel, "CenteredText", typeof(UILabel), typeof(UILocalize));
+        Child(panel, "Text", typeof(UILabel), typeof(UILocalize));
+        EventDelegate.Add(Child(Child(panel, "Buttons"), "Ok", typeof(UIButton)).GetComponent<UIButton>().onClick, ok);
+        return panel;
     }
 
     // A screen's show/hide tween, stopped until MenuController plays it.

@@ -1528,17 +1528,17 @@ public class Controls : MonoBehaviour {
         {
             PlayerPrefs.SetString("Has_Gun", "Yes");
             PlayerPrefs.SetString("Has_JetPack", "Yes");
-            PlayerPrefs.SetString("Has_Blowtorch", "No");
+            PlayerPrefs.SetString("Has_BlowTorch", "No");
             PlayerPrefs.SetString("SoulEffectsActive", "No");
             if (lastCheckpoint == "Room4")
             {
                 PlayerPrefs.SetString("Has_JetPack", "No");
-                PlayerPrefs.SetString("Has_Blowtorch", "Yes");
+                PlayerPrefs.SetString("Has_BlowTorch", "Yes");
             }
             else if (lastCheckpoint == "Room5")
             {
                 PlayerPrefs.SetString("Has_JetPack", "No");
-                PlayerPrefs.SetString("Has_Blowtorch", "Yes");
+                PlayerPrefs.SetString("Has_BlowTorch", "Yes");
                 PlayerPrefs.SetString("SoulEffectsActive", "Yes");
             }
         }
@@ -4056,7 +4056,7 @@ public class Controls : MonoBehaviour {
         PlayerPrefs.SetString("SoulEffectsActive", "No");
         PlayerPrefs.SetString("Has_Gun", "No");
         PlayerPrefs.SetString("Has_JetPack", "No");
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
         
         // Only keys that already exist are reset, chapters 1 to 5.
         for (int i =1; i < 6; i++)
@@ -4102,7 +4102,7 @@ public class Controls : MonoBehaviour {
         PlayerPrefs.SetString("SoulEffectsActive", "No");
         PlayerPrefs.SetString("Has_Gun", "No");
         PlayerPrefs.SetString("Has_JetPack", "No");
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
         
         for (int i =1; i < 6; i++)
         {
@@ -4417,18 +4417,17 @@ public class Controls : MonoBehaviour {
             string lastCheckPoint = PlayerPrefs.GetString("Last_Checkpoint");
             PlayerPrefs.SetString("Has_Gun", "Yes");
             PlayerPrefs.SetString("Has_JetPack", "Yes");
-            // The key here is Has_Blowtorch with a lower-case t. Start reads Has_BlowTorch.
-            PlayerPrefs.SetString("Has_Blowtorch", "No");
+            PlayerPrefs.SetString("Has_BlowTorch", "No");
             PlayerPrefs.SetString("SoulEffectsActive", "No");
             if (lastCheckPoint == "Room4")
             {
                 PlayerPrefs.SetString("Has_JetPack", "No");
-                PlayerPrefs.SetString("Has_Blowtorch", "Yes");
+                PlayerPrefs.SetString("Has_BlowTorch", "Yes");
             }
             else if (lastCheckPoint == "Room5")
             {
                 PlayerPrefs.SetString("Has_JetPack", "No");
-                PlayerPrefs.SetString("Has_Blowtorch", "Yes");
+                PlayerPrefs.SetString("Has_BlowTorch", "Yes");
                 PlayerPrefs.SetString("SoulEffectsActive", "Yes");
             }
     	}
@@ -4792,7 +4791,7 @@ public class Controls : MonoBehaviour {
         {
             PlayerPrefs.SetString("Has_Gun", "Yes");
             PlayerPrefs.SetString("Has_JetPack", "Yes");
-            PlayerPrefs.SetString("Has_Blowtorch", "No");
+            PlayerPrefs.SetString("Has_BlowTorch", "No");
             PlayerPrefs.SetString("SoulEffectsActive", "No");
         }
         else if (currentLevel == 5)
@@ -4806,7 +4805,7 @@ public class Controls : MonoBehaviour {
             totalSeconds = PlayerPrefs.GetInt("TotalSecsPlayed_" + (currentLevel - 1));
         }
 
-        PlayerPrefs.SetInt("TotalSecondsPlayed", totalSeconds);
+        PlayerPrefs.SetInt("TotalSecsPlayed", totalSeconds);
 
         Application.UnloadLevel(Application.loadedLevel);
         Resources.UnloadUnusedAssets();

@@ -551,6 +551,7 @@ public class MenuController : MonoBehaviour
             // "Show_UI" stores the inverse of screenshot mode. The first run writes true, meaning
             // the UI is shown.
             m_screenshotsMode = !PlayerPrefsExtensions.GetBool("Show_UI");
+            ScreenshotMode = m_screenshotsMode;
         }
         else
         {
@@ -1043,6 +1044,7 @@ public class MenuController : MonoBehaviour
 
 
         m_menuMusic.volume = PlayerPrefs.GetFloat("Music_Volume");
+        m_previousMenuMusicVolume = m_menuMusic.volume;
 
 
         // Picks up a controller that was already attached before the attach event could fire.
@@ -1134,6 +1136,7 @@ public class MenuController : MonoBehaviour
         }
 
         yield return null;
+        m_currentPleaseWaitShowRoutine = null;
     }
 
     /// <summary>
@@ -1171,6 +1174,7 @@ public class MenuController : MonoBehaviour
         }
         m_pleaseWait.gameObject.SetActive(false);
         PleaseWaitDisplayed = false;
+        m_currentPleaseWaitHideRoutine = null;
 
         if (DebugMode)
         {
@@ -1627,7 +1631,7 @@ public class MenuController : MonoBehaviour
         PlayerPrefsExtensions.SetBool("JumpHelpAuthorized", false);
         PlayerPrefs.SetInt("Current_MaxAmmo", 6);
 
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
         // Resets per-chapter timers 1–5, only where they already exist.
         for (int i = 1; i < 6; i++)
         {
@@ -1658,7 +1662,7 @@ public class MenuController : MonoBehaviour
         PlayerPrefsExtensions.SetBool("JumpHelpAuthorized", true);
         PlayerPrefs.SetInt("Current_MaxAmmo", 6);
 
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
         for (int i = 1; i < 6; i++)
         {
             if (PlayerPrefs.HasKey("TotalSecsPlayed_" + i.ToString()))
@@ -1682,7 +1686,7 @@ public class MenuController : MonoBehaviour
         PlayerPrefs.SetString("Has_JetPack", "Yes");
         PlayerPrefsExtensions.SetBool("JumpHelpAuthorized", true);
         PlayerPrefs.SetInt("Current_MaxAmmo", 6);
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
         for (int i = 1; i < 6; i++)
         {
             if (PlayerPrefs.HasKey("TotalSecsPlayed_" + i.ToString()))
@@ -1706,7 +1710,7 @@ public class MenuController : MonoBehaviour
         PlayerPrefs.SetString("Has_JetPack", "Yes");
         PlayerPrefsExtensions.SetBool("JumpHelpAuthorized", true);
         PlayerPrefs.SetInt("Current_MaxAmmo", 6);
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
 
         for (int i = 1; i < 6; i++)
         {
@@ -1730,7 +1734,7 @@ public class MenuController : MonoBehaviour
         PlayerPrefs.SetString("Has_Gun", "Yes");
         PlayerPrefs.SetString("Has_JetPack", "No");
         PlayerPrefsExtensions.SetBool("JumpHelpAuthorized", true);
-        PlayerPrefs.SetInt("TotalSecondsPlayed", 0);
+        PlayerPrefs.SetInt("TotalSecsPlayed", 0);
         for (int i = 1; i < 6; i++)
         {
             if (PlayerPrefs.HasKey("TotalSecsPlayed_" + i.ToString()))
@@ -1767,7 +1771,7 @@ public class MenuController : MonoBehaviour
                 }
                 break;
             case UIContext.PAUSE:
-                SwitchToUIContext(UIContext.NONE, true, RemoveOccluder);
+                SelectAppropriateResumeAction();
                 break;
             case UIContext.MAIN_MENU:
                 ExitGame();
@@ -1990,8 +1994,8 @@ public class MenuController : MonoBehaviour
             }
 
 
-            // A pause press only counts during play or pause. It is otherwise cleared every frame,
-            // so it cannot be queued from menus.
+            // A pause press only counts during play or pause, where it stays set until it is served.
+            // Elsewhere it is cleared every frame, so it cannot be queued from menus.
             if (InControlSingleton.playerActions.Pause.WasReleased ||
                 m_pauseButtonPressed)
             {
@@ -2001,7 +2005,7 @@ public class MenuController : MonoBehaviour
                 }
                 m_pauseButtonPressed = false;
             }
-            else
+            else if (m_gameState != GameState.IN_GAME && m_gameState != GameState.PAUSE)
             {
                 m_pauseRequested = false;
             }
@@ -2241,6 +2245,7 @@ public class MenuController : MonoBehaviour
                 }
                 else if (m_pauseRequested && !m_busy && m_uiContext == UIContext.DONATION)
                 {
+                    m_pauseRequested = false;
                     DonationsPageController.Instance.m_backButton.gameObject.SendMessage("OnClick");
                 }
             }
@@ -2669,9 +2674,7 @@ public class MenuController : MonoBehaviour
         else
         {
             m_newGameButton.GetComponent<UIKeyNavigation>().onDown = m_optionsButton;
-            // This branch tests activeInHierarchy while the others use activeSelf. They differ if
-            // the bonus button's parent is inactive.
-            m_newGameButton.GetComponent<UIKeyNavigation>().onRight = m_bonusButton.activeInHierarchy ? m_bonusButton : m_recordingsButton;
+            m_newGameButton.GetComponent<UIKeyNavigation>().onRight = m_bonusButton.activeSelf ? m_bonusButton : m_recordingsButton;
             m_achievementsButton.GetComponent<UIKeyNavigation>().onLeft = m_newGameButton;
             m_leaderboardsButton.GetComponent<UIKeyNavigation>().onLeft = m_newGameButton;
             HoverObject(m_newGameButton);
@@ -2714,7 +2717,7 @@ public class MenuController : MonoBehaviour
         m_resumeButton.SetActive(true);
         m_resumeButton.GetComponent<UIButton>().isEnabled = true;
 
-        m_resumeButton.GetComponent<UIKeyNavigation>().onDown = m_lastCheckpointButton;
+        m_resumeButton.GetComponent<UIKeyNavigation>().onDown = m_lastCheckpointButton.activeSelf ? m_lastCheckpointButton : m_optionsButton;
 
         m_largeButtonsHolder.GetComponent<UITable>().Reposition();
     }
@@ -3094,7 +3097,7 @@ public class MenuController : MonoBehaviour
         PlayerPrefs.SetInt("Current_Level", 1);
         PlayerPrefs.SetString("Has_Gun", "No");
         PlayerPrefs.SetString("Has_JetPack", "No");
-        PlayerPrefs.SetString("Has_Blowtorch", "No");
+        PlayerPrefs.SetString("Has_BlowTorch", "No");
         PlayerPrefs.SetString("NewGame", "Yes");
 
 

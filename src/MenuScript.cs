@@ -499,8 +499,7 @@ public class MenuScript : MonoBehaviour
 			GetComponent<AudioSource>().clip = OkGuiSound;
 			GetComponent<AudioSource>().Play();
 			onEndDemoThankYouPage=true;
-			// This clears showThankYouEndGame, not showThankYouEndDemo.
-			showThankYouEndGame = false;
+			showThankYouEndDemo = false;
 			Debug.Log("Thank you !");
 			mainMenu.GetComponent<Animation>().Play("HideMainMenu");
 			exitButton.GetComponent<Animation>().Play("HideExitButton");
