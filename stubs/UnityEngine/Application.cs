@@ -24,6 +24,14 @@ namespace UnityEngine
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "UnityGame");
         public static int targetFrameRate { get; set; } = -1;
 
+        internal static void Reset()
+        {
+            platform = RuntimePlatform.WindowsPlayer;
+            s_Mobile = null;
+            quitRequested = false;
+            openedURLs.Clear();
+        }
+
         public static int loadedLevel { get { return s_LoadedLevel; } }
         public static string loadedLevelName { get { return Engine.SceneName(s_LoadedLevel) ?? ""; } }
 

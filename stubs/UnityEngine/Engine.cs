@@ -51,7 +51,7 @@ namespace UnityEngine
         internal static int SceneIndex(string name) { return s_SceneIndex.TryGetValue(name, out int i) ? i : -1; }
         internal static string SceneName(int index) { return s_SceneIndex.FirstOrDefault(p => p.Value == index).Key; }
 
-        // Destroys every object and clears the pending work, the loaded assets and the clock: a fresh start for a test.
+        // Destroys every object and clears the pending work, the loaded assets, the clock and the host's settings and input: a fresh start for a test.
         public static void Reset()
         {
             foreach (GameObject go in GameObject.s_All.ToArray()) if (go.transform.parent == null) DestroyNow(go);
@@ -61,6 +61,10 @@ namespace UnityEngine
             s_Loaded.Clear();
             s_PendingLevel = -1;
             Application.s_LoadedLevel = -1;
+            Application.Reset();
+            Input.Reset();
+            Screen.Reset();
+            Handheld.calls.Clear();
             Time.Reset();
         }
 

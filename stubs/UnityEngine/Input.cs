@@ -28,6 +28,14 @@ namespace UnityEngine
             get { return touchList.Length; }
         }
 
+        internal static void Reset()
+        {
+            held.Clear(); down.Clear(); up.Clear(); axes.Clear();
+            touchList = new Touch[0];
+            joysticks = new string[0];
+            mousePosition = Vector3.zero;
+        }
+
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed && held.Add(key))

@@ -26,6 +26,16 @@ namespace UnityEngine
             get { return (Resolution[])available.Clone(); }
         }
 
+        internal static void Reset()
+        {
+            width = 1280; height = 720;
+            QualitySettings.SetQualityLevel(3);
+            QualitySettings.pixelLightCount = 2;
+            QualitySettings.realtimeReflectionProbes = true;
+            Cursor.visible = true;
+            Cursor.lockState = CursorLockMode.None;
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate = 0)
         {
             Screen.width = width;

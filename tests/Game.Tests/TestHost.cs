@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using InControl;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -10,6 +12,8 @@ public abstract class TestHost : IDisposable
     protected TestHost()
     {
         Engine.Reset();
+        foreach (InputDevice device in InputManager.Devices.ToArray()) InputManager.DetachDevice(device);
+        Localization.language = "English";
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
         PlayerPrefs.Reload();
