@@ -30,6 +30,9 @@ public static partial class Scenes
         player.GetComponent<SoundController>().Footsteps = new[] { Sound("Footstep", 0.3f) };
         Child(player, "Music", typeof(AudioSource));
         Child(player, "Mesh_ForCameras");
+        // ActivableController looks for switches and blocks on the Default layer; a grabbed block is carried at the Hand.
+        player.GetComponent<ActivableController>().m_layer = 1;
+        Child(player, "Hand").transform.localPosition = new Vector3(0.4f, 0.5f, 1f);
         var steps = Child(player, "Foot", typeof(FootStepController)).GetComponent<FootStepController>();
         steps.m_metalSounds = steps.m_rockySounds = steps.m_waterSounds = steps.m_woodSounds = steps.m_grassSounds = new[] { Sound("Footstep", 0.3f) };
         steps.m_metalReceptionSounds = steps.m_rockyReceptionSounds = steps.m_waterReceptionSounds = steps.m_woodReceptionSounds =
@@ -105,6 +108,7 @@ public static partial class Scenes
         ui.currentObjectiveColor = Color.white;
         ui.accomplishedObjectiveColor = Color.green;
         ui.newObjectiveDuration = 4f;
+        ui.m_currentDialogsToPlay = new System.Collections.Generic.List<AudioClip>(); // a serialized list: empty, never null
         ui.accomplishedObjectiveDuration = 2f;
         GameObject panel = Child(Child(root, "Camera", typeof(Camera)), "Panel", typeof(UIPanel));
         ui.debugElements = Child(panel, "Debug");

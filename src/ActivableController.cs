@@ -56,6 +56,13 @@ public class ActivableController : MonoBehaviour {
                         activeCube = null;
                     }
 
+                    // A cube hit clears the switch highlight as well, so one Interact never uses both.
+                    if (activeSwitchScript != null && activeSwitchScript.laserOnly == false)
+                    {
+                        activeSwitchScript.RemoveActivationIcon();
+                        activeSwitchScript = null;
+                    }
+
 				// A cube whose touch animation is still playing is not re-highlighted until it
 				// ends.
 				if(cubeScript.activationIcon == false && activeCube == null && cubeScript.icon.GetComponent<Animation>().IsPlaying("IconTouched") == false)

@@ -356,9 +356,11 @@ public class BlocScript : MonoBehaviour
         RemoveActivationIcon();
         activated = false;
 
-        // Shrinks to 1% and grows back over 0.2 s, e.g. scale 2 starts at 0.02.
-        targetScale = transform.localScale;
-        transform.localScale = Vector3.one * 0.01f;
+        // Shrinks to 1% and grows back over 0.2 s, e.g. scale 2 starts at 0.02. A respawn during a
+        // grow-in aims at that grow-in's end, not at the small scale it has reached.
+        TweenScale growIn = GetComponent<TweenScale>();
+        targetScale = (growIn != null && growIn.enabled) ? growIn.to : transform.localScale;
+        transform.localScale = targetScale * 0.01f;
         TweenScale.Begin(gameObject,0.2f,targetScale);
     }
 
