@@ -81,9 +81,9 @@ public class JetpackScrew : MonoBehaviour
 			
 			this.targetScale = new Vector3(this.transform.localScale.x + addedRotation, this.transform.localScale.y + addedRotation, this.transform.localScale.z);
 
-			// Tightening below the starting scale is refused: scale stays and this frame's
+			// Tightening at or below the starting scale is refused: scale stays and this frame's
 			// rotation is reverted, so rotationDone does not drop either.
-			if(this.transform.localScale.x < this.initialScale.x && delta.x > 0)
+			if(this.transform.localScale.x <= this.initialScale.x && delta.x > 0)
 			{
 				this.targetScale = this.transform.localScale;
 				this.transform.localScale = this.targetScale;
@@ -132,9 +132,8 @@ public class JetpackScrew : MonoBehaviour
 				
 				this.transform.localScale = this.targetScale;	
 				
-				// Resistance is added here, not subtracted; the lower bound of zero still clamps
-				// it.
-				this.rotationDone += this.resistance * Time.deltaTime;
+				// The released screw loses rotation, clamped at zero.
+				this.rotationDone -= this.resistance * Time.deltaTime;
 				
 				if(this.rotationDone < 0)
 				{
