@@ -4280,10 +4280,10 @@ public class Controls : MonoBehaviour {
         {
             if (hp > 0f)
             {
-                // DamageCharacter calls KillCharacter again when hp reaches 0. alive is still true
-                // there, so that inner call runs the death sequence. This outer call then repeats
-                // its steps and counts the death a second time.
+                // DamageCharacter calls KillCharacter again when hp reaches 0, and that inner call
+                // runs the death sequence.
                 DamageCharacter(100);
+                return;
             }
 
             inKinematic = true;
