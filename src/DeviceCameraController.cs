@@ -185,7 +185,7 @@ public class DeviceCameraController : MonoBehaviour
             Controls.Instance.enabled = false;
 			
             cameraRenderer.gameObject.SetActive(true);
-            webCamTexture = new WebCamTexture();
+            webCamTexture = new WebCamTexture(deviceName);
             cameraRenderer.sharedMaterial.mainTexture = webCamTexture;
 			
             webCamTexture.Play();		// Start the Camera

@@ -181,8 +181,10 @@ public class SubwayKinematicController : MonoBehaviour
 		teleporter1.Activate();
 		teleporter2.Activate();
 
+		cube1.SetActive (true);
 		cube2.SetActive (true);
 
+		cube1.GetComponent<BlocScript>().RespawnCubeNow();
 		cube2.GetComponent<BlocScript>().RespawnCubeNow();
 
 		cube1.GetComponent<Rigidbody>().isKinematic = false;

@@ -200,9 +200,14 @@ namespace UnityEngine
 
         public static WebCamDevice[] devices { get { return connectedDevices.ToArray(); } }
 
+        public WebCamTexture() : this(null) { }
+        // Without a name, the first device found is used.
+        public WebCamTexture(string deviceName) { this.deviceName = deviceName ?? (connectedDevices.Count > 0 ? connectedDevices[0].name : ""); }
+
+        public string deviceName { get; set; }
         public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = connectedDevices.Count > 0; }
+        public void Play() { isPlaying = connectedDevices.Exists(d => d.name == deviceName); }
         public void Stop() { isPlaying = false; }
     }
 }
