@@ -22,6 +22,7 @@ public static partial class Scenes
         GameObject character = Inactive(null, "Character");
         GameObject player = Child(Child(character, "PlayerContainer"), "Player", typeof(CharacterController), typeof(AudioSource),
             typeof(Controls), typeof(SoundController), typeof(ActivableController));
+        player.tag = "Player";
         var controls = player.GetComponent<Controls>();
         controls.defaultLayer = 1;
         controls.jumpSounds = new[] { Sound("Jump") };
@@ -102,6 +103,7 @@ public static partial class Scenes
         var root = new GameObject("InGameUI", typeof(AudioSource), typeof(InGameUIManager));
         var ui = root.GetComponent<InGameUIManager>();
         ui.dialogController = root.GetComponent<AudioSource>();
+        ui.m_currentDialogsToPlay = new System.Collections.Generic.List<AudioClip>();
         ui.currentObjectiveColor = Color.white;
         ui.accomplishedObjectiveColor = Color.green;
         ui.newObjectiveDuration = 4f;

@@ -23,7 +23,7 @@ namespace UnityEngine
         }
 
         // Nearest hit on the world box of an enabled collider of an active object on a masked layer (triggers too,
-        // as Unity's queriesHitTriggers is on by default). A ray that starts inside a collider does not hit it.
+        // as Unity's queriesHitTriggers is on by default). A ray that starts inside a collider, or on its surface, does not hit it.
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = ~(1 << 2))
         {
             hitInfo = default(RaycastHit);
@@ -33,7 +33,7 @@ namespace UnityEngine
             {
                 if (!c.enabled || ((1 << c.gameObject.layer) & layerMask) == 0) continue;
                 Bounds b = c.bounds;
-                if (!b.IntersectRay(ray, out float d) || d < 0f || d > maxDistance || (found && d >= hitInfo.distance)) continue;
+                if (!b.IntersectRay(ray, out float d) || d <= 0f || d > maxDistance || (found && d >= hitInfo.distance)) continue;
                 found = true;
                 Vector3 point = ray.GetPoint(d);
                 hitInfo = new RaycastHit { m_Collider = c, point = point, normal = FaceNormal(b, point, ray.direction), distance = d };
