@@ -22,6 +22,7 @@ public static partial class Scenes
         GameObject character = Inactive(null, "Character");
         GameObject player = Child(Child(character, "PlayerContainer"), "Player", typeof(CharacterController), typeof(AudioSource),
             typeof(Controls), typeof(SoundController), typeof(ActivableController));
+        player.tag = "Player";
         var controls = player.GetComponent<Controls>();
         controls.defaultLayer = 1;
         controls.jumpSounds = new[] { Sound("Jump") };
