@@ -352,10 +352,10 @@ public class GUIController : MonoBehaviour
                 else
                 {
                     chapterTextFadeAlpha = 1f;
-                    // Invoke runs on every frame while alpha stays at 1 and fadeInChapterText is
-                    // still true, which is usually a single frame because HideChapterText only
-                    // flips the flag after the one second delay.
-                    Invoke("HideChapterText", 1f);
+                    // Alpha stays at 1 for the whole second until HideChapterText flips the flag,
+                    // so the hide is queued only once.
+                    if (!IsInvoking("HideChapterText"))
+                        Invoke("HideChapterText", 1f);
                 }
             }
             else

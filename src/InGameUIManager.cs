@@ -445,6 +445,7 @@ public class InGameUIManager : MonoBehaviour {
                 // ReplayDialogHolder, the local list filled for replays, then the menu's common
                 // list. The first non-null clip wins, so a name present in several holders plays
                 // from the earliest one.
+                dialogController.clip = null;
                 if (DialogHolder.Instance == null)
                 {
                     if (ReplayDialogHolder.Instance != null)

@@ -39,6 +39,8 @@ public class ScreenController : MonoBehaviour {
 		if(!gameObject.activeInHierarchy) {
 			gameObject.SetActive(true);
 			m_content.localScale=Vector3.zero;
+			// OnEnable has already shown a screen shown at start.
+			if (m_shown) return;
 		}
 		if (!m_shown) {
 			m_contentAnim["Screen_Show"].speed = 1f;

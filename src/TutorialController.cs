@@ -34,7 +34,8 @@ public class TutorialController : MonoBehaviour
 	public virtual void Show()
     {
         gameObject.SetActive(true);
-		// Started by name so Hide can stop it with StopAllCoroutines.
+		// Stops a pending hide so it cannot deactivate the panel shown again.
+		StopAllCoroutines();
 		StartCoroutine("ShowRoutine");
 	}
 
