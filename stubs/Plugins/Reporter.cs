@@ -1,4 +1,4 @@
-// Stand-in for the Unity Logs Viewer's Reporter (plug-in absent here): draws the log lines it was given as GUI labels.
+// Stand-in for the Unity Logs Viewer's Reporter (plug-in absent here): collects the game's log lines and draws them as GUI labels.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -6,6 +6,21 @@ public class Reporter : MonoBehaviour
 {
     const float lineHeight = 20f;
     readonly List<string> lines = new List<string>();
+
+    void OnEnable()
+    {
+        Application.logMessageReceived += Collect;
+    }
+
+    void OnDisable()
+    {
+        Application.logMessageReceived -= Collect;
+    }
+
+    void Collect(string condition, string stackTrace, LogType type)
+    {
+        AddLog(condition);
+    }
 
     public void AddLog(string line)
     {

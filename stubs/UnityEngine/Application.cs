@@ -24,12 +24,17 @@ namespace UnityEngine
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "UnityGame");
         public static int targetFrameRate { get; set; } = -1;
 
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void Logged(string condition, LogType type) { logMessageReceived?.Invoke(condition, "", type); }
+
         internal static void Reset()
         {
             platform = RuntimePlatform.WindowsPlayer;
             s_Mobile = null;
             quitRequested = false;
             openedURLs.Clear();
+            logMessageReceived = null;
         }
 
         public static int loadedLevel { get { return s_LoadedLevel; } }
@@ -57,4 +62,6 @@ namespace UnityEngine
             Console.WriteLine("[Application] Quit");
         }
     }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
 }
