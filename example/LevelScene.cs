@@ -18,6 +18,7 @@ public static partial class Scenes
         Child(design, "Dialogs", typeof(DialogHolder)).GetComponent<DialogHolder>().dialogsToPreLoad = Array.ConvertAll(new[] {
             "Dialog_0", "Dialog_00", "Dialog_01", "Dialog_02", "Dialog_03", "Dialog_04", "Dialog_05", "WhatsThisPlace1",
             "WhatsThisPlace2", "WhatsThisPlace3", "WhatsThisPlace4", "WhatsThisPlace5", "OpenWhiteDoor1", "OpenWhiteDoor2" }, n => Sound(n, 3f));
+        if (index <= 5) AddRecordings(design.GetComponentInChildren<DialogHolder>(true), index);
 
         GameObject character = Inactive(null, "Character");
         GameObject player = Child(Child(character, "PlayerContainer"), "Player", typeof(CharacterController), typeof(AudioSource),

@@ -89,11 +89,12 @@ public static partial class Scenes
         donations.supportText = Child(donate, "SupportText", typeof(UILabel)).GetComponent<UILabel>();
 
         menu.m_recordingsHolder = MenuTween<TweenPosition>(Inactive(root, "Recordings", typeof(UIPanel), typeof(RecordingsPageController)), 0.4f);
-        menu.m_recordingsHolder.GetComponent<RecordingsPageController>().m_backButton = MenuButton(menu.m_recordingsHolder, Btn.BACK);
-        // Its chapter tabs, as the menu needs them to open the page (the recordings themselves are not built).
+        menu.m_recordingsHolder.GetComponent<RecordingsPageController>().m_backButton = MenuButton(menu.m_recordingsHolder, Btn.BACK, typeof(UIKeyNavigation));
+        // Its chapter tabs and the content that lists a chapter's recordings (RecordingsScene.cs).
         menu.m_recordingsHolder.GetComponent<RecordingsPageController>().chaptersTabs = Array.ConvertAll(new[] { Btn.CHAPTER_1_RECORDINGS,
             Btn.CHAPTER_2_RECORDINGS, Btn.CHAPTER_3_RECORDINGS, Btn.CHAPTER_4_RECORDINGS, Btn.CHAPTER_5_RECORDINGS },
             type => MenuButton(menu.m_recordingsHolder, type, typeof(UIToggle)).gameObject);
+        RecordingsPage(menu.m_recordingsHolder.GetComponent<RecordingsPageController>());
 
         menu.m_loadingHolder = MenuTween<TweenAlpha>(Inactive(root, "Loading", typeof(UIPanel)), 0.2f);
         menu.m_pleaseWait = Child(root, "PleaseWait", typeof(UIPanel));

@@ -15,5 +15,6 @@ public static partial class Scenes
         Engine.RegisterScene(6, "Bonus", () => BuildLevel(6));
         Engine.RegisterAssetType("Materials/", typeof(Material));
         RegisterPrefabs();
+        RegisterRecordings();
     }
 }
