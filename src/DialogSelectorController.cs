@@ -80,6 +80,8 @@ public class DialogSelectorController : MonoBehaviour
 
             InGameUIManager.Instance.enabled = true;
             InGameUIManager.Instance.PlayDialog(holder, 0, true, false, true);
+            m_StopDialogRoutine = StopDialogRoutine(waited);
+            StartCoroutine(m_StopDialogRoutine);
 			
 			
             if (MenuController.GetInstance() != null)
