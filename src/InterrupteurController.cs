@@ -73,7 +73,7 @@ public class InterrupteurController : MonoBehaviour {
 	public bool requiresBlowTorch;
 
     /// <summary>
-    /// Sent in array order before anything else happens on activation.
+    /// Sent in array order before anything else happens on activation; one with a delay goes through Utils.
     /// </summary>
     public MONO_Messenger[] messagesOnActivate;
     public MONO_Messenger[] messagesOnDeactivate;
@@ -207,7 +207,10 @@ public class InterrupteurController : MonoBehaviour {
             {
                 for(int i = 0; i < messagesOnDeactivate.Length; i++)
                 {
-                    messagesOnDeactivate[i].Send();
+                    if(messagesOnDeactivate[i].delay > 0f)
+                        messagesOnDeactivate[i].RequestToSend();
+                    else
+                        messagesOnDeactivate[i].Send();
                 }
             }
         }
@@ -470,7 +473,10 @@ public class InterrupteurController : MonoBehaviour {
             {
                 for(int i = 0; i < messagesOnActivate.Length; i++)
                 {
-                    messagesOnActivate[i].Send();
+                    if(messagesOnActivate[i].delay > 0f)
+                        messagesOnActivate[i].RequestToSend();
+                    else
+                        messagesOnActivate[i].Send();
                 }
             }
         }

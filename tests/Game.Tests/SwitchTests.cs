@@ -144,18 +144,22 @@ public class SwitchTests : PuzzleHost
         var sign = new GameObject("Sign");
         sign.SetActive(false);
         var crate = new GameObject("Crate");
-        Animation gate = Gate("Gate");
+        Animation gate = Gate("Gate"), lateGate = Gate("LateGate");
         sw.objectsToActivate = new[] { door.gameObject, lamp };
         sw.objectsToEnableOnly = new[] { sign };
         sw.objectsToDestroy = new[] { crate };
-        sw.messagesOnActivate = new[] { Messenger(gate, "OpenDoor") };
+        MONO_Messenger late = Messenger(lateGate, "OpenDoor");
+        late.delay = 0.3f;
+        sw.messagesOnActivate = new[] { Messenger(gate, "OpenDoor"), late };
         Engine.Step(2);
         Assert.True(IconShown(sw));
 
         Press(KeyCode.E);
         Assert.True(sw.activated);
         Assert.True(door.open && lamp.activeSelf && sign.activeSelf && crate == null);
-        Assert.True(gate.IsPlaying("Open"));
+        Assert.True(gate.IsPlaying("Open") && !lateGate.IsPlaying("Open"));
+        Engine.Step(20);
+        Assert.True(lateGate.IsPlaying("Open"));
         Assert.Same(Controls.propsV2, sw.transform.FindChild("Mesh").GetComponent<Renderer>().sharedMaterial);
         Assert.Equal("Button", sw.GetComponent<AudioSource>().clip.name);
 
