@@ -1831,6 +1831,8 @@ public class MenuController : MonoBehaviour
     public void ShowRatingPage()
     {
         Application.OpenURL("market://details?id=com.zalvezo.spacerun");
+        // Opening the store page also unlocks the rate achievement, whether or not a rating is left.
+        Achievements.rate.Unlock();
     }
 
     public bool GameFinishedOnce()

@@ -303,6 +303,7 @@ public class MenuFlowTests : TestHost, IDisposable
     public void LinksOpenTheirPageAndShareStartsTheShareIntent()
     {
         StartMenu();
+        Trollpants.CloudOnce.Cloud.Provider.Initialize();
         int shares = AndroidSocialGate.shares.Count;
         Scenes.Click(Btn.RATE);
         Press(Btn.FACEBOOK_LIKE);
@@ -313,6 +314,7 @@ public class MenuFlowTests : TestHost, IDisposable
         Assert.Equal(4, Application.openedURLs.Count);
         Assert.StartsWith("market://details", Application.openedURLs[0]);
         Assert.Equal(shares + 1, AndroidSocialGate.shares.Count);
+        Assert.Contains("ACHIEVEMENT_ID_RATE", Trollpants.CloudOnce.Internal.UnifiedAchievement.unlocked);
     }
 
     [Fact]
