@@ -182,6 +182,8 @@ public class MenuController : MonoBehaviour
                     break;
                 case UIContext.RECORDINGS_REPLAY:
 
+                    // Leaving the page stops the recording it plays.
+                    RecordingsPageController.Instance.StopCurrentRecordings();
                     m_recordingsHolder.GetComponent<TweenPosition>().delay = 0.0f;
                     m_recordingsHolder.GetComponent<TweenPosition>().duration = 0.4f;
                     m_recordingsHolder.GetComponent<TweenPosition>().ignoreTimeScale = true;

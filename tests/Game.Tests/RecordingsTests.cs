@@ -165,5 +165,10 @@ public class RecordingsTests : TestHost, IDisposable
         Assert.Equal(volume, music.volume);
         Tap(buttons[0]);
         Assert.True(Voice.isPlaying);
+
+        Page.m_backButton.gameObject.SendMessage("OnClick"); // leaving the page stops it
+        Engine.Step(60);
+        Assert.False(Voice.isPlaying);
+        Assert.False(InGameUIManager.Instance.m_replayMode);
     }
 }
