@@ -29,14 +29,6 @@ public class MenuFlowTests : TestHost, IDisposable
     // A screen switch (hide, then show) takes 0.8 s.
     static void Wait() { Engine.Step(50); }
 
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Engine.Step();
-        Input.SetKey(key, false);
-        Engine.Step();
-    }
-
     // A button that the menu builder does not hold: a click hands its type to MenuController.
     static void Press(Btn type)
     {

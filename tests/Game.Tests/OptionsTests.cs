@@ -7,14 +7,6 @@ public class OptionsTests : TestHost
 {
     static OptionsController Options { get { return OptionsController.Instance; } }
 
-    static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Engine.Step();
-        Input.SetKey(key, false);
-        Engine.Step();
-    }
-
     // The menu with a game saved in level 3, which Continue loads.
     static void StartMenuWithASave()
     {

@@ -27,12 +27,10 @@ public class RecordingsTests : TestHost, IDisposable
         return string.Join(" ", Buttons().Select(b => string.Join("+", b.clips.Select(c => c.name))));
     }
 
-    static void Press(KeyCode key)
+    static new void Press(KeyCode key)
     {
-        Input.SetKey(key, true);
-        Engine.Step();
-        Input.SetKey(key, false);
-        Engine.Step(30);
+        TestHost.Press(key);
+        Engine.Step(29);
     }
 
     // NGUI's press and release on a recording's button.

@@ -70,14 +70,6 @@ public abstract class PuzzleHost : TestHost
         return messenger;
     }
 
-    protected static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Engine.Step();
-        Input.SetKey(key, false);
-        Engine.Step();
-    }
-
     // The mouse turns the view right for some frames.
     protected static void Turn(int frames)
     {

@@ -42,6 +42,15 @@ public abstract class TestHost : IDisposable
         Engine.Step(30);
     }
 
+    // A key pressed for one frame and released in the next, as a player taps it.
+    protected static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Engine.Step();
+        Input.SetKey(key, false);
+        Engine.Step();
+    }
+
     public void Dispose()
     {
         Engine.Reset();
