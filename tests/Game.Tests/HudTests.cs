@@ -152,11 +152,7 @@ public class HudTests : TestHost, System.IDisposable
     {
         Application.platform = RuntimePlatform.IPhonePlayer;
         PlayerPrefsExtensions.SetBool("GPG_GameCenter_Accepted", false);
-        PlayerPrefs.SetInt("Current_Level", 3);
-        PlayerPrefs.SetString("Last_Checkpoint", "Start");
-        StartMenu();
-        Scenes.Click(ButtonController.Type.RESUME);
-        StepUntilLevel(3);
+        ContinueInto(3, "Start");
         Engine.Step(60); // past the chapter title, which hides the health bar
         InGameUIManager ui = InGameUIManager.Instance;
         EnterTutorial("HealthBar");

@@ -87,11 +87,7 @@ public class LevelProgressTests : TestHost, System.IDisposable
     [Fact]
     public void TheTreeEndingFinishesTheGameAndGoesBackToTheMenu()
     {
-        PlayerPrefs.SetInt("Current_Level", 5);
-        PlayerPrefs.SetString("Last_Checkpoint", "Room1");
-        StartMenu();
-        Scenes.Click(ButtonController.Type.RESUME);
-        StepUntilLevel(5);
+        ContinueInto(5, "Room1");
         Cloud.Provider.Initialize();
         Handheld.calls.Clear();
 

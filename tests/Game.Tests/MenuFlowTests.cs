@@ -37,15 +37,6 @@ public class MenuFlowTests : TestHost, IDisposable
         button.gameObject.SendMessage("OnClick");
     }
 
-    static void ContinueInto(int level, string checkpoint)
-    {
-        PlayerPrefs.SetInt("Current_Level", level);
-        PlayerPrefs.SetString("Last_Checkpoint", checkpoint);
-        StartMenu();
-        Scenes.Click(Btn.RESUME);
-        StepUntilLevel(level);
-    }
-
     [Fact]
     public void LaunchRestoresTheSavedSettings()
     {

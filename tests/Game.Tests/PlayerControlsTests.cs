@@ -28,11 +28,7 @@ public class PlayerControlsTests : TestHost, IDisposable
     // Continue from the menu into level 2 at its start (the options page keeps the saved inversion).
     static Controls ContinueInLevel2()
     {
-        PlayerPrefs.SetInt("Current_Level", 2);
-        PlayerPrefs.SetString("Last_Checkpoint", "Start");
-        StartMenu();
-        Scenes.Click(ButtonController.Type.RESUME);
-        StepUntilLevel(2);
+        ContinueInto(2, "Start");
         return Controls.Instance;
     }
 

@@ -42,6 +42,16 @@ public abstract class TestHost : IDisposable
         Engine.Step(30);
     }
 
+    // A saved game continued from the menu (RESUME) into its level.
+    protected static void ContinueInto(int level, string checkpoint)
+    {
+        PlayerPrefs.SetInt("Current_Level", level);
+        PlayerPrefs.SetString("Last_Checkpoint", checkpoint);
+        StartMenu();
+        Scenes.Click(ButtonController.Type.RESUME);
+        StepUntilLevel(level);
+    }
+
     // A key pressed for one frame and released in the next, as a player taps it.
     protected static void Press(KeyCode key)
     {
