@@ -23,18 +23,22 @@ public class Utils : MonoBehaviour {
 
 	public static Utils instance {
 		get {
-			if (m_instance == null) {
-				GameObject go = new GameObject("Utils");
-				DontDestroyOnLoad(go);
-				m_instance = go.AddComponent<Utils>();
-			}
+			CreateIfMissing();
 			return m_instance;
 		}
 	}
 
 	private static T Served<T>(T list) {
-		// Reading instance creates the Utils object that serves the lists when there is none yet.
-		return instance ? list : list;
+		CreateIfMissing();
+		return list;
+	}
+
+	private static void CreateIfMissing() {
+		if (m_instance == null) {
+			GameObject go = new GameObject("Utils");
+			DontDestroyOnLoad(go);
+			m_instance = go.AddComponent<Utils>();
+		}
 	}
 
 	/// <summary>
