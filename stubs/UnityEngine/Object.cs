@@ -68,32 +68,29 @@ namespace UnityEngine
             return (Object[])result;
         }
 
-        public static Object Instantiate(Object original)
+        public static Object Instantiate(Object original) { return Instantiate(original, null, Quaternion.identity); }
+
+        static Object Instantiate(Object original, Vector3? position, Quaternion rotation)
         {
-            if (original is GameObject go) return Clone(go, null);
-            if (original is Component c) return Clone(c.gameObject, c);
+            if (original is GameObject go) return Clone(go, null, position, rotation);
+            if (original is Component c) return Clone(c.gameObject, c, position, rotation);
             var copy = (Object)original.MemberwiseClone();
             copy.m_Destroyed = false;
             copy.m_Name = original.name + "(Clone)";
             return copy;
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Instantiate(original);
-            Transform t = copy is GameObject g ? g.transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
+        // As in Unity, the copy is placed before it wakes up.
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Instantiate(original, (Vector3?)position, rotation); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
-        static Object Clone(GameObject original, Component wanted)
+        static Object Clone(GameObject original, Component wanted, Vector3? position, Quaternion rotation)
         {
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(original, null, map);
             copy.name = original.name + "(Clone)";
+            if (position.HasValue) { copy.transform.position = position.Value; copy.transform.rotation = rotation; }
             foreach (var pair in map)
                 if (pair.Key is Component src && !(src is Transform)) CopyFields(src, (Component)pair.Value, map);
             copy.RunActivation();
