@@ -1,4 +1,4 @@
-// The host's part: the levels (chapters 1 to 5 and the bonus level) with the player rig, and the HUD prefabs they load.
+// The host's part: the levels (chapters 1 to 5 and the bonus level) with the player rig, and the prefabs they load.
 using System;
 using UnityEngine;
 
@@ -99,6 +99,43 @@ public static partial class Scenes
             Child(effects, "Black");
             return effects;
         });
+        Engine.RegisterAssetType("Reload", typeof(AudioClip));
+        Engine.RegisterPrefab("GroundPurWhite", BuildGroundTile);
+        Engine.RegisterPrefab("Prefabs/Activable/Flower", BuildFlower);
+    }
+
+    // The tile that AutoPath adds next to the one the player steps off: a ground box on layer 8 with a trigger
+    // on each side (Right is +z, Left -z, Front -x, Back +x), tagged AutoPath for Controls.
+    static GameObject BuildGroundTile()
+    {
+        GameObject tile = Inactive(null, "GroundPurWhite", typeof(BoxCollider));
+        tile.layer = 8;
+        tile.GetComponent<BoxCollider>().size = new Vector3(2f, 0.2f, 2f);
+        string[] sides = { "Right", "Left", "Front", "Back" };
+        Vector3[] at = { Vector3.forward, Vector3.back, Vector3.left, Vector3.right };
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject side = Child(tile, sides[i], typeof(BoxCollider));
+            side.tag = "AutoPath";
+            side.transform.localPosition = at[i];
+            side.GetComponent<BoxCollider>().isTrigger = true;
+        }
+        tile.AddComponent<AutoPath>().layer = 1 << 8;
+        tile.SetActive(true);
+        return tile;
+    }
+
+    // The flower that Controls grows when the player looks down: a switch (its icon with the prompt label, its desk
+    // button, a collider to aim at) that FlowerController makes usable, to open the curtain.
+    static GameObject BuildFlower()
+    {
+        GameObject flower = Inactive(null, "Flower", typeof(BoxCollider), typeof(AudioSource), typeof(InterrupteurController), typeof(FlowerController));
+        Anim(Child(flower, "Icon", typeof(UILabel)), "IconSpawn", "IconTouched");
+        Child(Child(flower, "Desk"), "Red_btn", typeof(MeshRenderer));
+        var sw = flower.GetComponent<InterrupteurController>();
+        sw.objectsToActivate = sw.objectsToEnableOnly = sw.objectsToDestroy = new GameObject[0];
+        sw.dialogToActivate = new string[0];
+        return flower;
     }
 
     // The in-game HUD that InGameUIManager.Instance instantiates and keeps across scenes.

@@ -268,7 +268,7 @@ public class CutsceneTests : TestHost, IDisposable
         AssertMovedTo(sky.teleportTo);
     }
 
-    // A desk or the flower: a switch with its icon and its red button.
+    // A desk: a switch with its icon and its red button.
     static GameObject Switch(string name)
     {
         GameObject go = Scenes.Inactive(null, name, typeof(AudioSource), typeof(InterrupteurController));
@@ -283,10 +283,7 @@ public class CutsceneTests : TestHost, IDisposable
     [Fact]
     public void TheFlowerOpensTheCurtainWhoseEventsMakeBothDesksUsable()
     {
-        Scenes.Register();
-        Engine.RegisterPrefab("Prefabs/Activable/Flower", () => { GameObject f = Switch("Flower"); f.AddComponent<FlowerController>(); return f; });
-        Application.LoadLevel(5);
-        Engine.Step(5);
+        LoadLevel(5);
         KineScript curtain = Kine("CurtainOpens", 4f, new Vector3(0f, 3f, -4f));
         curtain.transform.SetParent(Scenes.Child(GameObject.Find("LevelDesign"), "CameraAnimations").transform, true);
         curtain.gameObject.SetActive(true);

@@ -153,6 +153,7 @@ public class LevelProgressTests : TestHost, System.IDisposable
         Enter(packs[0]);
         Enter(packs[1]);
         Engine.Step(60);
+        Assert.StartsWith("Reload", player.GetComponent<AudioSource>().clip.name);
         Assert.Equal(6f, player.gunController.GetCurrentAmmo());
         Assert.False(packs[0].activeSelf);
         Assert.True(packs[1].activeSelf);

@@ -299,33 +299,11 @@ public class MechanismTests : TestHost
         Assert.Equal(y, player.position.y, 1);
     }
 
-    // A ground tile on layer 8 with a trigger on each side (Right is +z, Left -z, Front -x, Back +x).
-    static GameObject Tile(Vector3 position)
-    {
-        GameObject tile = Scenes.Inactive(null, "GroundPurWhite", typeof(BoxCollider));
-        tile.layer = 8;
-        tile.transform.position = position;
-        tile.GetComponent<BoxCollider>().size = new Vector3(2f, 0.2f, 2f);
-        string[] sides = { "Right", "Left", "Front", "Back" };
-        Vector3[] at = { Vector3.forward, Vector3.back, Vector3.left, Vector3.right };
-        for (int i = 0; i < 4; i++)
-        {
-            GameObject side = Scenes.Child(tile, sides[i], typeof(BoxCollider));
-            side.tag = "AutoPath";
-            side.transform.localPosition = at[i];
-            side.GetComponent<BoxCollider>().isTrigger = true;
-        }
-        tile.AddComponent<AutoPath>().layer = 1 << 8;
-        tile.SetActive(true);
-        return tile;
-    }
-
     [Fact]
     public void WalkingOffAnAutoPathTileBuildsTheNextTileJoinedToIt()
     {
         LoadLevel(1);
-        Engine.RegisterPrefab("GroundPurWhite", () => Tile(Vector3.zero));
-        GameObject first = Tile(new Vector3(40f, 0f, 40f));
+        GameObject first = (GameObject)Object.Instantiate(Resources.Load("GroundPurWhite"), new Vector3(40f, 0f, 40f), Quaternion.identity);
 
         Kit.Enter(Controls.Instance.gameObject, first.transform.Find("Right").GetComponent<Collider>());
         Engine.Step(1);
