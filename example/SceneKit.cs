@@ -32,11 +32,11 @@ public static partial class Scenes
         return anim;
     }
 
-    // The player's click on a menu button: NGUI sends OnClick to the active button of that type.
+    // The player's click on a menu button: NGUI sends OnClick to the active, enabled button of that type (a disabled one's collider is off).
     public static void Click(ButtonController.Type type)
     {
         foreach (ButtonController button in UnityEngine.Object.FindObjectsOfType(typeof(ButtonController)))
-            if (button.m_type == type) { button.gameObject.SendMessage("OnClick"); return; }
-        throw new InvalidOperationException("No active " + type + " button");
+            if (button.m_type == type && button.GetComponent<UIButton>().isEnabled) { button.gameObject.SendMessage("OnClick"); return; }
+        throw new InvalidOperationException("No active, enabled " + type + " button");
     }
 }

@@ -23,6 +23,24 @@ public class UICamera : MonoBehaviour
             if (value != null && sSelected == value) value.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
         }
     }
+
+    // The controller's part: an arrow key moves the hover along the hovered object's UIKeyNavigation link, Return clicks it.
+    void Update()
+    {
+        GameObject go = hoveredObject;
+        if (disableController || go == null) return;
+        UIKeyNavigation nav = go.GetComponent<UIKeyNavigation>();
+        GameObject next = nav == null ? null : Input.GetKeyDown(KeyCode.UpArrow) ? nav.onUp : Input.GetKeyDown(KeyCode.DownArrow) ? nav.onDown
+            : Input.GetKeyDown(KeyCode.LeftArrow) ? nav.onLeft : Input.GetKeyDown(KeyCode.RightArrow) ? nav.onRight : null;
+        if (next != null && next.activeInHierarchy)
+        {
+            go.SendMessage("OnHover", false, SendMessageOptions.DontRequireReceiver);
+            hoveredObject = next;
+            next.SendMessage("OnHover", true, SendMessageOptions.DontRequireReceiver);
+        }
+        else if (Input.GetKeyDown(KeyCode.Return) && (go.GetComponent<UIButton>() == null || go.GetComponent<UIButton>().isEnabled))
+            go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+    }
 }
 
 public class UIKeyNavigation : MonoBehaviour

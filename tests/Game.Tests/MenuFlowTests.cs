@@ -262,6 +262,22 @@ public class MenuFlowTests : TestHost, IDisposable
     }
 
     [Fact]
+    public void TheArrowKeysMoveAlongTheMenuAndReturnPressesAnEnabledButton()
+    {
+        StartMenu();
+        Press(KeyCode.Return); // the first key switches to the keyboard and focuses New Game
+        Press(KeyCode.DownArrow);
+        Menu.m_optionsButton.GetComponent<UIButton>().isEnabled = false;
+        Press(KeyCode.Return);
+        Wait();
+        Assert.Equal(Ctx.MAIN_MENU, Menu.GetUIContext());
+        Menu.m_optionsButton.GetComponent<UIButton>().isEnabled = true;
+        Press(KeyCode.Return);
+        Wait();
+        Assert.Equal(Ctx.OPTIONS_PAGE, Menu.GetUIContext());
+    }
+
+    [Fact]
     public void ThePleaseWaitOverlayStaysForItsDelayThenFades()
     {
         StartMenu();
@@ -269,8 +285,10 @@ public class MenuFlowTests : TestHost, IDisposable
         Wait();
         Scenes.Click(Btn.TAB_GRAPHICS_OPTIONS);
         Engine.Step(5);
+        Assert.Throws<InvalidOperationException>(() => Scenes.Click(Btn.QUALITY_APPLY)); // disabled until a setting changes
         for (int i = 0; i < 2; i++)
         {
+            Scenes.Click(Btn.SHADOWS);
             Scenes.Click(Btn.QUALITY_APPLY);
             Engine.Step(50); // hidden at 0.71 s, after a 0.5 s delay
             Assert.True(Menu.m_pleaseWait.activeSelf);
