@@ -33,7 +33,7 @@ public static partial class Scenes
         menu.m_lastCheckpointButton = large(Btn.LAST_CHECKPOINT);
         menu.m_restartLevelButton = large(Btn.RESTART_LEVEL);
         menu.m_optionsButton = large(Btn.OPTIONS);
-        large(Btn.EXIT);
+        GameObject exit = large(Btn.EXIT);
         GameObject side = Child(menu.m_mainHolder, "SideButtons", typeof(UITable));
         menu.m_bonusButton = MenuButton(side, Btn.BONUS, typeof(UIKeyNavigation)).gameObject;
         menu.m_recordingsButton = MenuButton(side, Btn.RECORDINGS, typeof(UIKeyNavigation)).gameObject;
@@ -41,6 +41,13 @@ public static partial class Scenes
         menu.m_leaderboardsButton = MenuButton(side, Btn.LEADERBOARDS, typeof(UIKeyNavigation)).gameObject;
         menu.m_rateButton = MenuButton(side, Btn.RATE).gameObject;
         menu.m_donationButton = MenuButton(side, Btn.DONATION).gameObject;
+        // The links that MenuController leaves to the scene: the pause buttons, the side column, rate, donation and exit at the bottom.
+        Column(menu.m_lastCheckpointButton, menu.m_restartLevelButton, menu.m_optionsButton);
+        Column(menu.m_bonusButton, menu.m_recordingsButton, menu.m_achievementsButton, menu.m_leaderboardsButton);
+        Column(menu.m_optionsButton, menu.m_donationButton, exit);
+        Column(menu.m_optionsButton, menu.m_rateButton, exit);
+        menu.m_rateButton.GetComponent<UIKeyNavigation>().onRight = menu.m_donationButton;
+        menu.m_donationButton.GetComponent<UIKeyNavigation>().onLeft = menu.m_rateButton;
 
         // Options: woken by MenuController.Awake, it deactivates itself at the end of its own Awake.
         GameObject optionsHolder = MenuTween<TweenPosition>(Inactive(root, "Options", typeof(UIPanel)), 0.4f);
@@ -67,6 +74,11 @@ public static partial class Scenes
         options.m_birthYearButton = MenuButton(options.m_otherTabHolder, Btn.BIRTHYEAR).gameObject;
         options.m_backButton = MenuButton(optionsHolder, Btn.BACK);
         // optionsTabs in their on-screen order: game, controls, graphics, other (account).
+        Column(options.m_languageButton.gameObject, options.m_subtitlesButton.gameObject, options.m_vibrationButton.gameObject, options.m_screenshotModeButton.gameObject, options.m_backButton.gameObject);
+        Column(options.m_invertXButton.gameObject, options.m_invertYButton.gameObject, options.m_backButton.gameObject);
+        Column(options.m_qualityButton.gameObject, options.m_resolutionButton.gameObject, options.m_reflectionsButton.gameObject, options.m_lightingButton.gameObject,
+            options.m_shadowsButton.gameObject, options.m_graphicsApplyButton.gameObject, options.m_backButton.gameObject);
+        Column(options.m_signInButton.gameObject, options.m_restorePurchasesButton.gameObject, options.m_birthYearButton, options.m_backButton.gameObject);
         options.optionsTabs = Array.ConvertAll(new[] { Btn.TAB_GAME_OPTIONS, Btn.TAB_CONTROLS_OPTIONS, Btn.TAB_GRAPHICS_OPTIONS, Btn.TAB_ACCOUNT_OPTIONS },
             type => MenuButton(optionsHolder, type, typeof(UIToggle)).gameObject);
         options.leftButtonHelper = Child(optionsHolder, "LeftButtonHelper");
@@ -142,6 +154,17 @@ public static partial class Scenes
         var button = go.AddComponent<ButtonController>();
         button.m_type = type;
         return button;
+    }
+
+    // Buttons one above the other: each one's UIKeyNavigation leads down to the next and up to the one before.
+    static void Column(params GameObject[] buttons)
+    {
+        for (int i = 0; i < buttons.Length; i++)
+        {
+            UIKeyNavigation nav = buttons[i].GetComponent<UIKeyNavigation>() ?? buttons[i].AddComponent<UIKeyNavigation>();
+            if (i > 0) nav.onUp = buttons[i - 1];
+            if (i < buttons.Length - 1) nav.onDown = buttons[i + 1];
+        }
     }
 
     // An options entry: a button with a title label and a value label.
