@@ -1057,6 +1057,7 @@ public class Controls : MonoBehaviour {
         PlayerPrefs.SetString("Has_BlowTorch", "Yes");
         PlayerPrefs.SetString("Has_Gun", "No");
 
+        HasBlowTorch(true);
         DeactivateWeapon();
         DeactivateGunNow();
         DeactivateJetPack();
@@ -4165,6 +4166,7 @@ public class Controls : MonoBehaviour {
     {
     	MenuScript.showThankYouEndGame = true;
 
+        Destroy(MenuController.GetInstance().gameObject);
         Application.UnloadLevel(Application.loadedLevel);
         Resources.UnloadUnusedAssets();
         Application.LoadLevel("Menu");
@@ -4172,6 +4174,7 @@ public class Controls : MonoBehaviour {
 
     public void FinishedBetaLoadMenu()
     {
+        Destroy(MenuController.GetInstance().gameObject);
         Application.UnloadLevel(Application.loadedLevel);
         Resources.UnloadUnusedAssets();
         Application.LoadLevel("Menu");
@@ -4179,6 +4182,9 @@ public class Controls : MonoBehaviour {
 
     public void FinishedDemoLoadMenu()
     {
+    	MenuScript.showThankYouEndDemo = true;
+
+        Destroy(MenuController.GetInstance().gameObject);
         Application.UnloadLevel(Application.loadedLevel);
         Resources.UnloadUnusedAssets();
         Application.LoadLevel("Menu");

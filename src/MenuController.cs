@@ -585,8 +585,8 @@ public class MenuController : MonoBehaviour
 
         m_instance = this;
         m_gameIsQuitting = false;
-        // The controller persists across scene loads. ReturnToMainMenuRoutine destroys it so the
-        // menu scene can create a fresh one.
+        // The controller persists across scene loads. ReturnToMainMenuRoutine and the game's,
+        // beta's and demo's ends (Controls) destroy it so the menu scene can create a fresh one.
         DontDestroyOnLoad(gameObject);
 
         m_uiContext = UIContext.MAIN_MENU;

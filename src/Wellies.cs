@@ -5,6 +5,11 @@ public class Wellies : MonoBehaviour
 	public string[] dialogs;
 	public float delay;
 
+	void OnEnable()
+	{
+		if (PlayerPrefs.GetString(gameObject.name + "PickedUp") == "Yes") Destroy(gameObject);
+	}
+
     void Pickup()
     {
 		Controls.Instance.PlayDialog (dialogs, delay, false, false);

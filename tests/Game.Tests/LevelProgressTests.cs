@@ -170,11 +170,13 @@ public class LevelProgressTests : TestHost, System.IDisposable
         Assert.True(Achievements.gift.IsUnlocked);
         Assert.Null(GameObject.Find("LevelDesign/Collectibles/Wellies"));
 
-        player.ReloadLevelWithLastCheckPoint();
+        Enter(Volume("KillZone", "Untagged"));
         UntilReloaded();
         GameObject again = RecordingPickup();
+        Volume("Wellies", "Untagged", Collectibles()).AddComponent<Wellies>();
         Engine.Step();
         Assert.True(again == null);
+        Assert.Null(GameObject.Find("LevelDesign/Collectibles/Wellies"));
     }
 
     [Fact]
@@ -194,17 +196,20 @@ public class LevelProgressTests : TestHost, System.IDisposable
     }
 
     [Fact]
-    public void ChapterFiveStartsWithTheBlowtorchInsteadOfTheGunAndTheJetpack()
+    public void ChapterFiveFromTheChaptersPageStartsWithTheBlowtorchInsteadOfTheGunAndTheJetpack()
     {
-        PlayerPrefs.SetString("Has_Gun", "Yes");
-        PlayerPrefs.SetString("Has_JetPack", "No");
-        LoadLevel(5);
-        Engine.Step(90);
+        PlayerPrefsExtensions.SetBool("Game_Finished", true);
+        StartMenu();
+        Scenes.Click(ButtonController.Type.CHAPTERS);
+        Engine.Step(50);
+        Scenes.Click(ButtonController.Type.CHAPTER_5);
+        StepUntilLevel(5);
+        Engine.Step(60);
         Controls player = Controls.Instance;
 
         Assert.Equal("No", PlayerPrefs.GetString("Has_Gun"));
         Assert.Equal("No", PlayerPrefs.GetString("Has_JetPack"));
-        Assert.Equal("Yes", PlayerPrefs.GetString("Has_BlowTorch"));
+        Assert.True(player.hasBlowTorch);
         Assert.False(player.gunController.gameObject.activeSelf);
         Assert.Equal("Yes", PlayerPrefs.GetString("SoulEffectsActive"));
         Assert.NotNull(InGameUIManager.Instance.transform.FindChild("Camera/Panel/SoulEffects(Clone)"));

@@ -301,7 +301,7 @@ public class MenuFlowTests : TestHost, IDisposable
     }
 
     [Fact]
-    public void TheEndOfTheGameLeadsToTheThankYouPageThatOkCloses()
+    public void TheEndOfTheGameLeadsToTheThankYouPageThatOkClosesToTheOneMenu()
     {
         ContinueInto(5, "Start");
         Controls.Instance.FinishedGameLoadMenu(); // the ending's last step
@@ -313,13 +313,19 @@ public class MenuFlowTests : TestHost, IDisposable
         page.transform.FindChild("Buttons/Ok").gameObject.SendMessage("OnClick");
         Assert.True(page.GetComponent<Animation>().IsPlaying("HideDonationsPanel"));
         Assert.True(GameObject.Find("2DGUI/Camera/Anchor/MainMenu").GetComponent<Animation>().IsPlaying("ShowMainMenu"));
+        Wait();
+        Press(KeyCode.Escape);
+        Wait();
+        Assert.Equal(Ctx.MAIN_MENU, Assert.Single((MenuController[])UnityEngine.Object.FindObjectsOfType(typeof(MenuController))).GetUIContext());
     }
 
     [Fact]
-    public void TheDemoThankYouPageShowsOnlyOnce()
+    public void TheDemosEndShowsTheDemoThankYouPageOnlyOnce()
     {
-        MenuScript.showThankYouEndDemo = true; // set before the Menu loads
-        StartMenu();
+        ContinueInto(3, "Room5");
+        Controls.Instance.demo = true;
+        Level.Enter(Level.Volume("End", "Checkpoint", GameObject.Find("LevelDesign/Checkpoints")));
+        Engine.Step(300);
         Assert.NotNull(GameObject.Find("2DGUI/Camera/Anchor/ThankYouDemoPanel"));
 
         Application.LoadLevel("Menu");
