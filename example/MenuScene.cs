@@ -23,10 +23,11 @@ public static partial class Scenes
         menu.m_menuMusic.loop = true;
         menu.m_occluder = Inactive(root, "Occluder", typeof(UIPanel));
 
-        // Main and pause menu: the large buttons in one table, the small ones (bonus among them) in another.
+        // Main and pause menu: the large buttons in one table, the small ones (bonus among them) in another to its right; each button's
+        // sprite gives it the height the table lays it out by.
         menu.m_mainHolder = MenuTween<TweenPosition>(Inactive(root, "Main", typeof(UIPanel)), 0.4f);
         menu.m_largeButtonsHolder = Child(menu.m_mainHolder, "Buttons", typeof(UITable));
-        Func<Btn, GameObject> large = type => MenuButton(menu.m_largeButtonsHolder, type, typeof(UIKeyNavigation)).gameObject;
+        Func<Btn, GameObject> large = type => MenuButton(menu.m_largeButtonsHolder, type, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
         menu.m_resumeButton = large(Btn.RESUME);
         menu.m_chaptersButton = large(Btn.CHAPTERS);
         menu.m_newGameButton = large(Btn.NEW_GAME);
@@ -35,10 +36,11 @@ public static partial class Scenes
         menu.m_optionsButton = large(Btn.OPTIONS);
         GameObject exit = large(Btn.EXIT);
         GameObject side = Child(menu.m_mainHolder, "SideButtons", typeof(UITable));
-        menu.m_bonusButton = MenuButton(side, Btn.BONUS, typeof(UIKeyNavigation)).gameObject;
-        menu.m_recordingsButton = MenuButton(side, Btn.RECORDINGS, typeof(UIKeyNavigation)).gameObject;
-        menu.m_achievementsButton = MenuButton(side, Btn.ACHIEVEMENTS, typeof(UIKeyNavigation)).gameObject;
-        menu.m_leaderboardsButton = MenuButton(side, Btn.LEADERBOARDS, typeof(UIKeyNavigation)).gameObject;
+        side.transform.localPosition = new Vector3(400f, 0f, 0f);
+        menu.m_bonusButton = MenuButton(side, Btn.BONUS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
+        menu.m_recordingsButton = MenuButton(side, Btn.RECORDINGS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
+        menu.m_achievementsButton = MenuButton(side, Btn.ACHIEVEMENTS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
+        menu.m_leaderboardsButton = MenuButton(side, Btn.LEADERBOARDS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
         menu.m_rateButton = MenuButton(side, Btn.RATE).gameObject;
         menu.m_donationButton = MenuButton(side, Btn.DONATION).gameObject;
         // The links that MenuController leaves to the scene: the pause buttons, the side column, rate, donation and exit at the bottom.
@@ -79,6 +81,10 @@ public static partial class Scenes
         Column(options.m_qualityButton.gameObject, options.m_resolutionButton.gameObject, options.m_reflectionsButton.gameObject, options.m_lightingButton.gameObject,
             options.m_shadowsButton.gameObject, options.m_graphicsApplyButton.gameObject, options.m_backButton.gameObject);
         Column(options.m_signInButton.gameObject, options.m_restorePurchasesButton.gameObject, options.m_birthYearButton, options.m_backButton.gameObject);
+        // Each tab's entries one under the other, Back below the longest tab (graphics).
+        foreach (GameObject tab in new[] { options.m_gameTabHolder, options.m_controlsTabHolder, options.m_graphicsTabHolder, options.m_otherTabHolder })
+            for (int i = 0; i < tab.transform.childCount; i++) tab.transform.GetChild(i).localPosition = new Vector3(0f, -100f * i, 0f);
+        options.m_backButton.transform.localPosition = new Vector3(0f, -700f, 0f);
         options.optionsTabs = Array.ConvertAll(new[] { Btn.TAB_GAME_OPTIONS, Btn.TAB_CONTROLS_OPTIONS, Btn.TAB_GRAPHICS_OPTIONS, Btn.TAB_ACCOUNT_OPTIONS },
             type => MenuButton(optionsHolder, type, typeof(UIToggle)).gameObject);
         options.leftButtonHelper = Child(optionsHolder, "LeftButtonHelper");

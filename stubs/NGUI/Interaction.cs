@@ -24,7 +24,8 @@ public class UICamera : MonoBehaviour
         }
     }
 
-    // The controller's part: an arrow key moves the hover along the hovered object's UIKeyNavigation link, Return clicks it.
+    // The controller's part: an arrow key moves the hover along the hovered object's UIKeyNavigation link, or where it is unset or hidden to the
+    // nearest button that way on screen as its constraint allows; Return clicks it.
     void Update()
     {
         GameObject go = hoveredObject;
@@ -32,6 +33,9 @@ public class UICamera : MonoBehaviour
         UIKeyNavigation nav = go.GetComponent<UIKeyNavigation>();
         GameObject next = nav == null ? null : Input.GetKeyDown(KeyCode.UpArrow) ? nav.onUp : Input.GetKeyDown(KeyCode.DownArrow) ? nav.onDown
             : Input.GetKeyDown(KeyCode.LeftArrow) ? nav.onLeft : Input.GetKeyDown(KeyCode.RightArrow) ? nav.onRight : null;
+        Vector3 dir = Input.GetKeyDown(KeyCode.UpArrow) ? Vector3.up : Input.GetKeyDown(KeyCode.DownArrow) ? Vector3.down
+            : Input.GetKeyDown(KeyCode.LeftArrow) ? Vector3.left : Input.GetKeyDown(KeyCode.RightArrow) ? Vector3.right : Vector3.zero;
+        if (nav != null && (next == null || !next.activeInHierarchy) && nav.Searches(dir)) next = Nearest(go, dir);
         if (next != null && next.activeInHierarchy)
         {
             go.SendMessage("OnHover", false, SendMessageOptions.DontRequireReceiver);
@@ -40,6 +44,23 @@ public class UICamera : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.Return) && (go.GetComponent<UIButton>() == null || go.GetComponent<UIButton>().isEnabled))
             go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+    }
+
+    // The nearest active key-navigable object on screen within 45 degrees of the direction, or null.
+    static GameObject Nearest(GameObject from, Vector3 dir)
+    {
+        GameObject best = null;
+        float bestDistance = float.MaxValue;
+        foreach (UIKeyNavigation other in Object.FindObjectsOfType(typeof(UIKeyNavigation)))
+        {
+            Vector3 offset = other.transform.position - from.transform.position;
+            offset.z = 0f;
+            float along = Vector3.Dot(offset, dir);
+            if (!other.enabled || along <= 0f || Mathf.Abs(offset.x * dir.y - offset.y * dir.x) > along || offset.sqrMagnitude >= bestDistance) continue;
+            best = other.gameObject;
+            bestDistance = offset.sqrMagnitude;
+        }
+        return best;
     }
 }
 
@@ -59,6 +80,12 @@ public class UIKeyNavigation : MonoBehaviour
     public GameObject onLeft;
     public GameObject onRight;
     public GameObject onClick;
+
+    // Whether the constraint lets an arrow that has no active link look for the nearest button that way on screen.
+    public bool Searches(Vector3 dir)
+    {
+        return dir != Vector3.zero && (constraint == Constraint.None || (constraint == Constraint.Vertical ? dir.x == 0f : constraint == Constraint.Horizontal && dir.y == 0f));
+    }
 }
 
 public class UIForwardEvents : MonoBehaviour

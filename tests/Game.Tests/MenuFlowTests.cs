@@ -278,6 +278,18 @@ public class MenuFlowTests : TestHost, IDisposable
     }
 
     [Fact]
+    public void WhereALinkIsHiddenTheArrowMovesToTheNearestButtonThatWay()
+    {
+        ContinueInto(3, "Room5");
+        Press(KeyCode.Escape);
+        Wait();
+        for (int i = 0; i < 4; i++) Press(KeyCode.DownArrow); // the first focuses Continue, then Last checkpoint, Restart level, Options
+        Assert.Same(Menu.m_optionsButton, UICamera.hoveredObject);
+        Press(KeyCode.UpArrow); // its link leads to the hidden New Game
+        Assert.Same(Menu.m_restartLevelButton, UICamera.hoveredObject);
+    }
+
+    [Fact]
     public void ThePleaseWaitOverlayStaysForItsDelayThenFades()
     {
         StartMenu();

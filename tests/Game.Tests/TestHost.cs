@@ -18,6 +18,7 @@ public abstract class TestHost : IDisposable
         Directory.CreateDirectory(Application.persistentDataPath);
         PlayerPrefs.Reload();
         PlayerPrefs.DeleteAll();
+        MenuController.UsingKeyboardOrController = false; // the game's static, as at a fresh launch
     }
 
     // The menu scene as example/ builds it, after its first frames.
