@@ -37,10 +37,11 @@ public static partial class Scenes
         GameObject exit = large(Btn.EXIT);
         GameObject side = Child(menu.m_mainHolder, "SideButtons", typeof(UITable));
         side.transform.localPosition = new Vector3(400f, 0f, 0f);
-        menu.m_bonusButton = MenuButton(side, Btn.BONUS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
-        menu.m_recordingsButton = MenuButton(side, Btn.RECORDINGS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
-        menu.m_achievementsButton = MenuButton(side, Btn.ACHIEVEMENTS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
-        menu.m_leaderboardsButton = MenuButton(side, Btn.LEADERBOARDS, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
+        Func<Btn, GameObject> sideButton = type => MenuButton(side, type, typeof(UIKeyNavigation), typeof(UISprite)).gameObject;
+        menu.m_bonusButton = sideButton(Btn.BONUS);
+        menu.m_recordingsButton = sideButton(Btn.RECORDINGS);
+        menu.m_achievementsButton = sideButton(Btn.ACHIEVEMENTS);
+        menu.m_leaderboardsButton = sideButton(Btn.LEADERBOARDS);
         menu.m_rateButton = MenuButton(side, Btn.RATE).gameObject;
         menu.m_donationButton = MenuButton(side, Btn.DONATION).gameObject;
         // The links that MenuController leaves to the scene: the pause buttons, the side column, rate, donation and exit at the bottom.

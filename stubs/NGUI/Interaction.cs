@@ -31,10 +31,10 @@ public class UICamera : MonoBehaviour
         GameObject go = hoveredObject;
         if (disableController || go == null) return;
         UIKeyNavigation nav = go.GetComponent<UIKeyNavigation>();
-        GameObject next = nav == null ? null : Input.GetKeyDown(KeyCode.UpArrow) ? nav.onUp : Input.GetKeyDown(KeyCode.DownArrow) ? nav.onDown
-            : Input.GetKeyDown(KeyCode.LeftArrow) ? nav.onLeft : Input.GetKeyDown(KeyCode.RightArrow) ? nav.onRight : null;
         Vector3 dir = Input.GetKeyDown(KeyCode.UpArrow) ? Vector3.up : Input.GetKeyDown(KeyCode.DownArrow) ? Vector3.down
             : Input.GetKeyDown(KeyCode.LeftArrow) ? Vector3.left : Input.GetKeyDown(KeyCode.RightArrow) ? Vector3.right : Vector3.zero;
+        GameObject next = nav == null ? null : dir == Vector3.up ? nav.onUp : dir == Vector3.down ? nav.onDown
+            : dir == Vector3.left ? nav.onLeft : dir == Vector3.right ? nav.onRight : null;
         if (nav != null && (next == null || !next.activeInHierarchy) && nav.Searches(dir)) next = Nearest(go, dir);
         if (next != null && next.activeInHierarchy)
         {
