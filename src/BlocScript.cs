@@ -285,11 +285,14 @@ public class BlocScript : MonoBehaviour
         OnCubeInHands();
         activated = false;
         enabled = false;
-        // Clears the player's held state only if this bloc is the one held.
+        // Clears the player's held state, log and Pandora's box flags only if this bloc is the one
+        // held.
         if(controlScript.GetActiveBloc() == this)
         {
         	controlScript.SetPlayerHasBloc(false);
         	Controls.Instance.SetActiveBloc(null);
+        	Controls.Instance.SetHasLog(false);
+        	Controls.Instance.SetHasPandoraBox(false);
         }
         GetComponent<Rigidbody>().isKinematic = false;
         GetComponent<Renderer>().sharedMaterial = normalMaterial;
@@ -297,8 +300,6 @@ public class BlocScript : MonoBehaviour
 	
         // Restores the inspector setting after it was turned off during carrying.
         _currentCanACtivateSwitches = activateSwitches;
-        Controls.Instance.SetHasLog(false);
-        Controls.Instance.SetHasPandoraBox(false);
         GetComponent<BoxCollider>().isTrigger = false;
         activationIcon = false;
 

@@ -122,9 +122,9 @@ public class BlocSwitchScript : MonoBehaviour
 	void OnTriggerExit(Collider other) 
 	{
 		BlocScript tempScript = other.GetComponent<BlocScript>();
-		// Removal needs activateSwitches, not the enter check, so a bloc that was accepted can
-		// still release the switch.
-		if(activated && tempScript != null && tempScript.activateSwitches && !unavailble)
+		// Only the bloc that owns the switch releases it. Removal needs activateSwitches, not the
+		// enter check, so that bloc can still release the switch once picked up.
+		if(activated && tempScript != null && tempScript == currentDroppedBloc && tempScript.activateSwitches && !unavailble)
 		{
 			if(((!logOnly && other.name != "Log" ) || (logOnly && other.name == "Log")) && activated)
 			{

@@ -496,13 +496,13 @@ public class InterrupteurController : MonoBehaviour {
                 controlScript = Controls.Instance;
             }
 			
-            // Zero or less plays the dialog at once; otherwise it is delayed by dialogTimeStart
-            // seconds through PlayDialogNow.
+            // Zero or less plays the dialog at once; otherwise InGameUIManager delays it by
+            // dialogTimeStart seconds on an object of its own, which outlives a switch destroyed on use.
             if(dialogTimeStart <= 0)
 			    InGameUIManager.Instance.PlayDialog(dialogToActivate, 0, dialogsCanRepeat, false, false);
             else
             {
-                Invoke("PlayDialogNow", dialogTimeStart);
+                InGameUIManager.Instance.PlayDialog(dialogToActivate, dialogTimeStart, dialogsCanRepeat, false, false);
             }
         }
 

@@ -120,12 +120,12 @@ public class MovingPlatformController : MonoBehaviour {
 							// Only for a child of a "Smasher": reaching waypoint "1" plays the hit
 							// sound on the second AudioSource and swaps which kill zone is armed.
 							// Any other waypoint swaps them back.
-							if(transform.parent.gameObject.tag == "Smasher" && currentWaypoint.name == "1") {
+							if(transform.parent != null && transform.parent.gameObject.tag == "Smasher" && currentWaypoint.name == "1") {
 								audios[1].clip = hitSound;
 								audios[1].Play();
 								killzone.SetActive(false);
 								if(killzone2 != null) { killzone2.SetActive(true); }
-							} else if(transform.parent.gameObject.tag == "Smasher" && currentWaypoint.name != "1") {
+							} else if(transform.parent != null && transform.parent.gameObject.tag == "Smasher" && currentWaypoint.name != "1") {
 								killzone.SetActive(true);
 								if(killzone2 != null) { killzone2.SetActive(false); }
 							}
@@ -237,8 +237,8 @@ public class MovingPlatformController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// When every switch is on, the platform starts. On leaving the all-on state, Activate toggles
-	/// it off again. An empty array does nothing.
+	/// When every switch becomes on, the platform starts. On leaving the all-on state, Activate
+	/// toggles it off again. A check while all stay on, or an empty array, does nothing.
 	/// </summary>
 	public void CheckBlocSwitchs() {
 		if(BlocSwitchs.Length > 0) {
@@ -251,7 +251,9 @@ public class MovingPlatformController : MonoBehaviour {
 				}
 			}
 			if(allSwitchesOn) {
-				Activate();
+				if(!allBlocSwitchesOn) {
+					Activate();
+				}
 				allBlocSwitchesOn = true;
 			} else {
 				if(allBlocSwitchesOn) {

@@ -191,8 +191,9 @@ public class PorteScript : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Opens the door when every BlocSwitchScript is on, and toggles it once more when the set
-	/// stops being complete. Objects without the script count as on.
+	/// Opens the door when every BlocSwitchScript becomes on, and toggles it once more when the set
+	/// stops being complete; a check while all stay on changes nothing. Objects without the script
+	/// count as on.
 	/// </summary>
 	public void CheckBlocSwitchs()
 	{
@@ -216,7 +217,8 @@ public class PorteScript : MonoBehaviour {
 			
 			if(allOn)
 			{
-			    Activate();
+			    if(!allBlocSwitchesOn)
+			        Activate();
 			    allBlocSwitchesOn = true;
 			}       
 	        else

@@ -72,6 +72,21 @@ public class BlockTests : PuzzleHost
     }
 
     [Fact]
+    public void AnotherBlockSentBackByAKillZoneLeavesTheCarriedBoxInHand()
+    {
+        LoadLevel(3);
+        BlocScript box = Block("PandorasBox", Ahead(3f));
+        box.isPandora = true;
+        BlocScript other = Block("Block", Ahead(3f, 90f));
+        Engine.Step(2);
+
+        Press(KeyCode.E);
+        Assert.True(box.IsInHands() && Controls.Instance.HasPandoraBox());
+        other.SendMessage("OnTriggerEnter", KillZone());
+        Assert.True(box.IsInHands() && Controls.Instance.HasPandoraBox());
+    }
+
+    [Fact]
     public void PandorasBoxKeepsAwayUntilPickedUpAndBecomesADeskInItsArea()
     {
         LoadLevel(3);

@@ -70,10 +70,30 @@ public class DoorTests : TestHost
         Kit.Enter(door.BlocSwitchs[1], cube);
         Assert.True(door.open);
         Assert.Equal<Color>(new Color32(144, 255, 144, 255), icon.color);
+        door.CheckBlocSwitchs(); // checked again while every plate is still on
+        Assert.True(door.open);
 
         Kit.Exit(door.BlocSwitchs[0], cube);
         Assert.False(door.open);
         Assert.Equal<Color>(new Color32(255, 64, 64, 255), icon.color);
+    }
+
+    [Fact]
+    public void AnotherCubePassingOverAPressedPlateLeavesItsDoorOpen()
+    {
+        LoadLevel(1);
+        PorteScript door = Door("Porte", new Vector3(10f, 0f, 10f));
+        GameObject plate = Kit.Plate(new Vector3(14f, 0f, 10f), door.gameObject);
+        door.BlocSwitchs = new[] { plate };
+        Collider cube = Kit.Cube(), other = Kit.Cube();
+        Engine.Step(2);
+
+        Kit.Enter(plate, cube);
+        Kit.Enter(plate, other);
+        Kit.Exit(plate, other);
+        Assert.True(door.open && plate.GetComponent<BlocSwitchScript>().activated);
+        Kit.Exit(plate, cube);
+        Assert.False(door.open);
     }
 
     [Fact]

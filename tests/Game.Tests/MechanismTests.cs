@@ -41,6 +41,18 @@ public class MechanismTests : TestHost
     }
 
     [Fact]
+    public void APlatformAtTheSceneRootGoesOnToItsNextWaypoint()
+    {
+        LoadLevel(1);
+        MovingPlatformController platform = Platform("MovingPlatform", new Vector3(20f, 0f, 20f), new Vector3(24f, 0f, 20f), 0f, 4f);
+        platform.transform.SetParent(null);
+        platform.gameObject.SetActive(true);
+        platform.Activate();
+        Engine.Step(90); // at its waypoint after 60 frames, then on its way back
+        Assert.InRange(platform.transform.position.x, 20.5f, 23.5f);
+    }
+
+    [Fact]
     public void ALiftArmsItsKillZonesByDirectionAndReArmsItsButtonOnArrival()
     {
         LoadLevel(1);

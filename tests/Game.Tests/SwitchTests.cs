@@ -167,6 +167,22 @@ public class SwitchTests : PuzzleHost
     }
 
     [Fact]
+    public void ASwitchDestroyedOnUseStillPlaysItsDelayedDialog()
+    {
+        LoadLevel(3);
+        InterrupteurController sw = Switch("Switch", Ahead(3f));
+        sw.destroyOnUse = true;
+        sw.dialogToActivate = new[] { "SwitchUsedLater" };
+        sw.dialogTimeStart = 0.5f;
+        Engine.Step(2);
+
+        Press(KeyCode.E);
+        Engine.Step(40);
+        Assert.True(sw == null);
+        Assert.Contains("SwitchUsedLater", InGameUIManager.dialogsPlayed);
+    }
+
+    [Fact]
     public void ASwitchPromptNamesTheInteractionKeyOfTheKeyboardOrTheController()
     {
         StartMenu();
