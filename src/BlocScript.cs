@@ -51,6 +51,10 @@ public class BlocScript : MonoBehaviour
         //save positions
         respawnPosition = transform.position;
         respawEulerAngles = transform.localEulerAngles;
+        // A drop, respawn or teleport before any grab puts the bloc back under its own parent.
+        previousParent = transform.parent;
+        // A bloc not yet grabbed follows the inspector setting too.
+        _currentCanACtivateSwitches = activateSwitches;
 
         //disable script
         enabled = false;

@@ -208,8 +208,10 @@ public class MovingPlatformController : MonoBehaviour {
 		} else {
 			activated = false;
 			enabled = false;
+			if (m_renderer != null)
+				m_renderer.sharedMaterial = Controls.propsV1;
 		}
-		if(playMoveSound && audios != null) {
+		if(activated && playMoveSound && audios != null) {
 			audios[0].clip = moveSound;
 			audios[0].Play();
 			if (m_renderer != null)

@@ -65,7 +65,9 @@ public class ScieScript : MonoBehaviour {
                 {
                     timerBeforeNextWaypoint = currentWaypointScript.waitHere;
                     currentWaypoint = currentWaypointScript.nextWaypoint;
-                    currentWaypointScript = currentWaypoint.GetComponent<Waypoint>();
+                    // The last waypoint of an open path leaves currentWaypoint null, and the saw stops.
+                    if (currentWaypoint != null)
+                        currentWaypointScript = currentWaypoint.GetComponent<Waypoint>();
                 }
             }
             else

@@ -95,7 +95,9 @@ public class TeleporterController : MonoBehaviour
 					if(fxCamera != null )
 						fxCamera.gameObject.SetActive (true);
 				}
-				// Deactivate cancels this pending call if it comes first.
+				// Deactivate cancels this pending call if it comes first, and this cancels a pending
+				// hide from a Deactivate just before.
+				CancelInvoke ("DisableFXNow");
 				Invoke ("ShowForceFieldNow", 0.1f);
 			}
 			
