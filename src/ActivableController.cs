@@ -83,6 +83,11 @@ public class ActivableController : MonoBehaviour {
 
                     if (switchScript != null)
                     {
+                        // Looking straight from one switch onto another clears the old icon.
+                        if (activeSwitchScript != null && activeSwitchScript != switchScript && activeSwitchScript.laserOnly == false)
+                        {
+                            activeSwitchScript.RemoveActivationIcon();
+                        }
                         activeSwitchScript = switchScript;
                         if (activeSwitchScript.activationIcon == false && activeSwitchScript.laserOnly == false)
                         {
@@ -143,12 +148,12 @@ public class ActivableController : MonoBehaviour {
 
 				activeCube.SendMessage("FingerHit", SendMessageOptions.DontRequireReceiver);
                 
-                if (guiController.IsActiveTutorial("Bloc"))
+                if (guiController != null && guiController.IsActiveTutorial("Bloc"))
                 {
                     controlScript.RemoveTutorialNow("Bloc");
                 }
 
-                if (controlScript.GetPlayerBlocState() == false && guiController.IsActiveTutorial("Bloc2"))
+                if (controlScript.GetPlayerBlocState() == false && guiController != null && guiController.IsActiveTutorial("Bloc2"))
                 {
                     controlScript.RemoveTutorialNow("Bloc2");
                 }

@@ -739,8 +739,6 @@ public class Controls : MonoBehaviour {
         jetPackFuel = maxJetPackFuel;
 
 
-        m_hpToShow = hp;
-        
         canPlayJetPackWarningSound = true;
 
         UpdateCurrentLanguage();
@@ -802,6 +800,7 @@ public class Controls : MonoBehaviour {
 
         fingerPositionOnObjectTouch = Vector2.zero;
         hp = 100;
+        m_hpToShow = hp;
         gun = GameObject.Find("Character").transform.FindChild("PlayerContainer").FindChild("Player").FindChild("PlayerCamera").FindChild("Gun").gameObject;
         gunMesh = gun.transform.FindChild("Mesh").gameObject;
         gunMeshAnimation = gunMesh.GetComponent<Animation>();
@@ -2427,15 +2426,14 @@ public class Controls : MonoBehaviour {
                     float totalWeights = 0;
                     // Weighted average over the smoothing buffer, walked newest first. The loop
                     // stops at index 1, so the oldest stored sample never counts. Each older
-                    // sample's weight is multiplied by MouseSmoothWeight / Delta. With weight 0.15
-                    // at 60 fps (Delta about 0.0167), the factor is about 9, so older samples
-                    // outweigh newer ones. A maintainer changing the weight should keep this
-                    // frame-rate dependence in mind.
+                    // sample's weight is multiplied by MouseSmoothWeight / (Delta * 60), the frame
+                    // time counted in 60 fps frames: with weight 0.15 at 60 fps the factor is 0.15,
+                    // so newer samples count most, and at a lower frame rate older ones fade faster.
                     for (int i = m_MouseSmoothBuffer.Count - 1; i > 0; i--)
                     {
                         smoothedAngles += m_MouseSmoothBuffer[i] * weight;
                         totalWeights += 1 * weight;
-                        weight *= (MouseSmoothWeight / Delta);
+                        weight *= (MouseSmoothWeight / (Delta * 60f));
 
                     }
 
@@ -4459,7 +4457,7 @@ public class Controls : MonoBehaviour {
 
         if (pCControls && (playerHasBloc == false))
         {
-            if (guiController.IsActiveTutorial("Bloc2"))
+            if (guiController != null && guiController.IsActiveTutorial("Bloc2"))
             {
             	RemoveTutorialNow("Bloc2");
         	}

@@ -109,7 +109,7 @@ public class GunController : MonoBehaviour {
 		controlScript = GameObject.Find("Character").transform.FindChild("PlayerContainer").FindChild("Player").GetComponent<Controls>();
 		laser.SetPosition(0, new Vector3(0, 0, 0));
 		
-		// The GUI controller is optional here, but FingerHit later calls it without a null check.
+		// The GUI controller is optional here; FingerHit checks it before reading the screen layer.
 		if(GameObject.Find("System") != null)
 		{
 			guiController = GameObject.Find("System").transform.FindChild("GUI").GetComponent<GUIController>();
@@ -392,7 +392,7 @@ public class GunController : MonoBehaviour {
 		if(!animator.GetCurrentAnimatorStateInfo(0).IsName("Shoot")) {
 			if(triggerReleased || !MenuController.controllerConnected) {
 				Shoot();
-				if(guiController.GetActiveScreenLayer() == "Gun") {
+				if(guiController != null && guiController.GetActiveScreenLayer() == "Gun") {
 					Invoke("RemoveGunTutorial", 0.2f);
 				}
 				triggerReleased = false;
@@ -424,11 +424,15 @@ public class GunController : MonoBehaviour {
 				ray.origin = origin.transform.position;
 				
 				RaycastHit hit;
-				// The stored hit is kept from an earlier shot when this ray misses, so
-				// CheckActivation can act on that target again.
+				// A ray that misses clears the stored hit, so CheckActivation never acts on the
+				// target of an earlier shot.
 				if(Physics.Raycast(ray, out hit, 1000f, shootLayer) && hit.collider.gameObject != destination)
 				{
 					impactRaycastHit = hit;
+				}
+				else
+				{
+					impactRaycastHit = new RaycastHit();
 				}
 				
 				// Switch activation is delayed 0.2 s to match the lightning effect, which is

@@ -79,6 +79,27 @@ public abstract class PuzzleHost : TestHost
         Engine.Step();
     }
 
+    // A level whose scene holds no System object (no GUI), entered at a checkpoint (the chapter title at
+    // the start needs the GUI), after the respawn intro.
+    protected static void LoadLevelWithoutSystem(int level)
+    {
+        PlayerPrefs.SetString("Last_Checkpoint", "Room1");
+        Scenes.Register();
+        Application.LoadLevel(level);
+        Engine.Step();
+        Object.DestroyImmediate(GameObject.Find("System"));
+        Engine.Step(90);
+    }
+
+    // A shot (a click of the left button) and the frames until the switch it hit has taken it.
+    protected static void Fire()
+    {
+        Input.SetMouseButton(0, true);
+        Engine.Step();
+        Input.SetMouseButton(0, false);
+        Engine.Step(14);
+    }
+
     protected static bool IconShown(Component owner)
     {
         return owner.transform.FindChild("Icon").gameObject.activeSelf;
@@ -122,6 +143,42 @@ public class SwitchTests : PuzzleHost
         Engine.Step(100);
         Assert.Equal("Empty", gun.GetComponent<AudioSource>().clip.name);
         Assert.Contains(Localization.Get("Notification_NoAmmo"), InGameUIManager.Instance.notificationLabel.text);
+    }
+
+    [Fact]
+    public void AShotThatHitsNothingLeavesTheSwitchOfTheShotBefore()
+    {
+        PlayerPrefs.SetString("Has_Gun", "Yes");
+        PlayerPrefs.SetInt("Current_Ammo", 2);
+        LoadLevel(3);
+        InterrupteurController sw = Switch("Switch", Ahead(4f));
+        var gun = Controls.Instance.GetComponentInChildren<GunController>();
+        Input.SetMouseButton(1, true);
+        Engine.Step(20);
+        Fire();
+        Assert.True(sw.activated);
+
+        Turn(20);
+        Engine.Step(20);
+        Fire();
+        Input.SetMouseButton(1, false);
+        Assert.Equal(0f, gun.GetCurrentAmmo());
+        Assert.True(sw.activated);
+    }
+
+    [Fact]
+    public void WithoutASystemObjectTheGunShootsWithoutAnError()
+    {
+        PlayerPrefs.SetString("Has_Gun", "Yes");
+        PlayerPrefs.SetInt("Current_Ammo", 2);
+        LoadLevelWithoutSystem(3);
+        int errors = Debug.errorCount;
+        Input.SetMouseButton(1, true);
+        Engine.Step(20);
+        Fire();
+        Input.SetMouseButton(1, false);
+        Assert.Equal(1f, Controls.Instance.GetComponentInChildren<GunController>().GetCurrentAmmo());
+        Assert.Equal(errors, Debug.errorCount);
     }
 
     [Fact]
@@ -227,5 +284,23 @@ public class SwitchTests : PuzzleHost
         Assert.True(block.activationIcon && !sw.activationIcon);
         Press(KeyCode.E);
         Assert.True(block.IsInHands() && !sw.activated);
+    }
+
+    [Fact]
+    public void WithoutASystemObjectABlockIsTakenDroppedAndTakenAgain()
+    {
+        LoadLevelWithoutSystem(3);
+        BlocScript block = Block("Block", Ahead(3f));
+        int errors = Debug.errorCount;
+        Engine.Step(2);
+        Press(KeyCode.E);
+        Assert.True(block.IsInHands());
+        Engine.Step(60);
+        Press(KeyCode.E);
+        Assert.False(block.IsInHands());
+        Engine.Step(60);
+        Press(KeyCode.E);
+        Assert.True(block.IsInHands());
+        Assert.Equal(errors, Debug.errorCount);
     }
 }
