@@ -170,6 +170,8 @@ public class KeycodeController : MonoBehaviour
 	}
 	
 	public Keycode keycode;
+	private bool buttonsEnabled;
+	
 	private void Start()
 	{
 		this.keycode.label = this.transform.FindChild("Screen/Label/Label.Label").GetComponent<UILabel>();
@@ -207,51 +209,54 @@ public class KeycodeController : MonoBehaviour
     	if(!Controls.Instance.GetPause())
     	{
     		// else-if chain: only one digit is taken per frame even if several keys went down
-    		// together.
-    		if( (Input.GetKeyDown(KeyCode.Alpha0) || Input.GetKeyDown(KeyCode.Keypad0)))
-			{
-				this.Button0Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha1) || Input.GetKeyDown(KeyCode.Keypad1)))
-			{
-				this.Button1Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha2) || Input.GetKeyDown(KeyCode.Keypad2)))
-			{
-				this.Button2Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha3) || Input.GetKeyDown(KeyCode.Keypad3)))
-			{
-				this.Button3Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha4) || Input.GetKeyDown(KeyCode.Keypad4)))
-			{
-				this.Button4Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha5) || Input.GetKeyDown(KeyCode.Keypad5)))
-			{
-				this.Button5Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha6) || Input.GetKeyDown(KeyCode.Keypad6)))
-			{
-				this.Button6Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha7) || Input.GetKeyDown(KeyCode.Keypad7)))
-			{
-				this.Button7Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha8) || Input.GetKeyDown(KeyCode.Keypad8)))
-			{
-				this.Button8Pressed();
-			}
-			else if((Input.GetKeyDown(KeyCode.Alpha9) || Input.GetKeyDown(KeyCode.Keypad9)))
-			{
-				this.Button9Pressed();
-			}
-			else if(Input.GetKeyDown(KeyCode.Backspace))
-			{
-				this.ButtonResetPressed();
-			}
+    		// together; keys count only while the buttons are unlocked, as clicks do.
+    		if(this.buttonsEnabled)
+    		{
+				if( (Input.GetKeyDown(KeyCode.Alpha0) || Input.GetKeyDown(KeyCode.Keypad0)))
+				{
+					this.Button0Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha1) || Input.GetKeyDown(KeyCode.Keypad1)))
+				{
+					this.Button1Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha2) || Input.GetKeyDown(KeyCode.Keypad2)))
+				{
+					this.Button2Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha3) || Input.GetKeyDown(KeyCode.Keypad3)))
+				{
+					this.Button3Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha4) || Input.GetKeyDown(KeyCode.Keypad4)))
+				{
+					this.Button4Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha5) || Input.GetKeyDown(KeyCode.Keypad5)))
+				{
+					this.Button5Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha6) || Input.GetKeyDown(KeyCode.Keypad6)))
+				{
+					this.Button6Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha7) || Input.GetKeyDown(KeyCode.Keypad7)))
+				{
+					this.Button7Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha8) || Input.GetKeyDown(KeyCode.Keypad8)))
+				{
+					this.Button8Pressed();
+				}
+				else if((Input.GetKeyDown(KeyCode.Alpha9) || Input.GetKeyDown(KeyCode.Keypad9)))
+				{
+					this.Button9Pressed();
+				}
+				else if(Input.GetKeyDown(KeyCode.Backspace))
+				{
+					this.ButtonResetPressed();
+				}
+    		}
 				
 			if(InControlSingleton.playerActions.Cancel.WasPressed)
 			{
@@ -434,6 +439,7 @@ public class KeycodeController : MonoBehaviour
 			// Each UISprite sits two levels under the GameObject holding its UIButton.
 			button.transform.parent.parent.GetComponent<UIButton>().isEnabled = false;
 		}
+		this.buttonsEnabled = false;
 		
 		if(duration > 0)
 		{
@@ -447,6 +453,7 @@ public class KeycodeController : MonoBehaviour
 		{
 			button.transform.parent.parent.GetComponent<UIButton>().isEnabled = true;
 		}
+		this.buttonsEnabled = true;
 		
 		if(MenuController.UsingKeyboardOrController)
 		{

@@ -75,10 +75,10 @@ public class KineScript : MonoBehaviour {
     {
         if (movePlayerToCorrectPosition)
         {
-            // The transition ends once the player camera is within 0.2 units and its Euler angles
-            // are within 0.2 of the target; until then it keeps stepping each frame.
+            // The transition ends once the player camera is within 0.2 units and 0.2 degrees of
+            // the target; until then it keeps stepping each frame.
             if (Vector3.Distance(player.transform.FindChild("PlayerCamera").position, correctTransform.transform.position) > 200f / 1000.0f
-                || Vector3.Distance(player.transform.FindChild("PlayerCamera").rotation.eulerAngles, correctTransform.rotation.eulerAngles) > 0.2f)
+                || Quaternion.Angle(player.transform.FindChild("PlayerCamera").rotation, correctTransform.rotation) > 0.2f)
             {
                 // At a multiplier of 1 the camera moves 7 units and turns 120 degrees per second,
                 // so a 3.5 unit gap takes about half a second.
@@ -275,7 +275,7 @@ public class KineScript : MonoBehaviour {
 
     /// <summary>
     /// Unlike ResetCamera, this does not clear playing or touch the pause button. The player camera
-    /// is put at this object's starting pose, because transform was reset to it just above.
+    /// is put at this object's pose where the clip ended, before transform is reset to its start.
     /// </summary>
     public void ResetCameraWithCurrentVal()
     {
@@ -285,6 +285,8 @@ public class KineScript : MonoBehaviour {
 
             GetComponent<Animation>().Rewind();
             GetComponent<Animation>().Stop();
+            player.transform.FindChild("PlayerCamera").transform.position = transform.position;
+            player.transform.FindChild("PlayerCamera").transform.rotation = transform.rotation;
             transform.position = kineInitialPos;
             transform.rotation = kineInitialRot;
             GetComponent<Camera>().enabled = false;
@@ -292,8 +294,6 @@ public class KineScript : MonoBehaviour {
             gameObject.SetActive(false);
             player.transform.FindChild("PlayerCamera").gameObject.GetComponent<Camera>().enabled = true;
             player.transform.FindChild("PlayerCamera").gameObject.GetComponent<AudioListener>().enabled = true;
-            player.transform.FindChild("PlayerCamera").transform.position = transform.position;
-            player.transform.FindChild("PlayerCamera").transform.rotation = transform.rotation;
             controlScript.inKinematic = false;
             if (fadeAtEnd)
             {

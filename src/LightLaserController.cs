@@ -91,9 +91,9 @@ public class LightLaserController : MonoBehaviour
 						
 					LightMirrorController lightMirror = this.HitInfo.collider.GetComponent<LightMirrorController>();
 					 
-					// Only mirrors continue the path; any other hit ends it, and a ray that hits
-					// nothing ends it as well.
-					if(lightMirror != null)
+					// Only mirrors not yet lit on this path continue it; any other hit ends it, and a
+					// ray that hits nothing ends it as well.
+					if(lightMirror != null && !touchedLightMirrors.Contains(lightMirror))
 					{		
                			touchedLightMirrors.Add(lightMirror);
                			

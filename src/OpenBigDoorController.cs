@@ -88,14 +88,17 @@ public class OpenBigDoorController : MonoBehaviour
 			}
         }
 
-        // With destroyOnWin false the object is only hidden, and Activate can show it again.
+        // With destroyOnWin false the object is only hidden, with empty gauges and this component
+        // enabled again (Win disabled it), so Activate can show it for a new round.
         if (destroyOnWin)
         {
             Destroy(this.gameObject);
         }
         else
         {
+            gauge1.value = gauge2.value = 0f;
             this.gameObject.SetActive(false);
+            this.enabled = true;
         }
 
     }

@@ -92,6 +92,44 @@ public class CutsceneTests : TestHost, IDisposable
         Assert.False(player.inKinematic);
     }
 
+    [Fact]
+    public void AKinematicFacingNorthFromATurnedGroupEndsItsGlideAndPlays()
+    {
+        LoadLevel(2);
+        Controls.Instance.Angle = new Vector2(231f, 0f);
+        Engine.Step(60);
+        Transform cam = Controls.Instance.gameCamera.transform;
+        KineScript kine = Kine("Kine", 3f, Vector3.zero);
+        kine.transform.SetParent(new GameObject("Group").transform);
+        kine.transform.parent.rotation = Quaternion.Euler(0f, 135f, 0f);
+        kine.transform.localRotation = Quaternion.Euler(10f, 225f, 0f); // 10 degrees down, facing north (yaw 0)
+        kine.transform.position = cam.position + new Vector3(3f, 0f, 0f);
+
+        kine.Play();
+        Engine.Step(90);
+        Assert.False(kine.GetCurrentMovingState());
+        Assert.True(kine.GetComponent<Camera>().enabled && kine.GetComponent<Animation>().isPlaying);
+    }
+
+    [Fact]
+    public void AKinematicThatTeleportsAtItsEndLeavesThePlayerCameraWhereItsClipEnded()
+    {
+        LoadLevel(2);
+        Transform cam = Controls.Instance.gameCamera.transform;
+        KineScript kine = Kine("Kine", 2f, cam.position + new Vector3(3f, 0f, 0f));
+        kine.hasTransition = false;
+        kine.teleportAtEnd = true;
+
+        kine.Play();
+        Engine.Step(30);
+        kine.transform.position = new Vector3(8f, 2f, 5f); // where its clip carries it
+        kine.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
+        for (int i = 0; i < 200 && kine.gameObject.activeSelf; i++) Engine.Step();
+        Assert.True(cam.GetComponent<Camera>().enabled);
+        Assert.Equal(new Vector3(8f, 2f, 5f), cam.position);
+        Assert.Equal(45f, cam.eulerAngles.y, 1);
+    }
+
     // The subway station: the train, two blocks, the two block switches, the teleporters and the camera scene.
     class Subway
     {

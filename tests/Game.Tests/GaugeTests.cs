@@ -106,6 +106,34 @@ public class GaugeTests : TestHost, IDisposable
     }
 
     [Fact]
+    public void TheBigDoorMinigameKeptAfterAWinStartsEmptyWhenActivatedAndIsWonAgain()
+    {
+        LoadLevel(1);
+        MenuController.controllerConnected = true;
+        var c = Minigame<OpenBigDoorController>("BigDoorMinigame");
+        c.gauge1 = Slider(c.gameObject, "Gauge1");
+        c.gauge2 = Slider(c.gameObject, "Gauge2");
+        c.gauge1.value = c.gauge2.value = 0f;
+        c.destroyOnWin = false;
+        GameObject door = Scenes.Inactive(null, "GreatDoor");
+        c.onWin = new[] { door };
+        for (int round = 0; round < 2; round++)
+        {
+            c.Activate();
+            Engine.Step(90);
+            Assert.True(Controls.Instance.GetInMiniGame() && c.gauge1.value < 0.9f);
+            door.SetActive(false);
+            Input.SetKey(KeyCode.A, true);
+            Input.SetAxis("Mouse X", 1f);
+            Engine.Step(200);
+            Input.SetKey(KeyCode.A, false);
+            Input.SetAxis("Mouse X", 0f);
+            Assert.True(door.activeSelf);
+            Assert.False(c.gameObject.activeSelf || Controls.Instance.GetInMiniGame());
+        }
+    }
+
+    [Fact]
     public void CancelLeavesTheButtonQuickTimeAndSubmitWinsWithTheConnectorSteeredOntoBothGauges()
     {
         LoadLevel(1);

@@ -87,12 +87,16 @@ public class KeypadTests : TestHost, IDisposable
         Assert.Equal("123-", Screen(pad).text);
         pad.transform.FindChild("Buttons/4").SendMessage("OnClick");
         Assert.Equal(new Color(1, 0.4f, 0.4f), Screen(pad).color);
+        Key(KeyCode.Alpha5); // refused while the buttons are locked
+        Assert.Equal("1234", Screen(pad).text);
         Engine.Step(62);
         Assert.Equal("----", Screen(pad).text);
 
         Type(KeyCode.Alpha1, KeyCode.Alpha9, KeyCode.Keypad8, KeyCode.Alpha4);
         Assert.Equal("1984", Screen(pad).text);
         Assert.Equal(new Color(0.2f, 1f, 0.2f), Screen(pad).color);
+        Key(KeyCode.Alpha4);
+        Assert.Equal("1984", Screen(pad).text);
         Engine.Step(110);
         Assert.True(gate.GetComponent<Animation>().IsPlaying("Open"));
         Assert.True(Controls.Instance.GetCameraTransitionState());

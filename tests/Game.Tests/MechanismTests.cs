@@ -96,6 +96,21 @@ public class MechanismTests : TestHost
     }
 
     [Fact]
+    public void TwoMirrorsFacingEachOtherEndTheLightLaserOnTheMirrorItLitFirst()
+    {
+        LoadLevel(1);
+        Vector3 o = new Vector3(30f, 5f, 30f);
+        GameObject emitter = Kit.At("LightLaser", o, typeof(LineRenderer), typeof(AudioSource), typeof(LightLaserController));
+        emitter.transform.rotation = Quaternion.LookRotation(Vector3.right);
+        foreach (float x in new[] { 5f, -5f })
+            Kit.At("LightMirror", o + new Vector3(x, 0f, 0f), typeof(BoxCollider), typeof(LightMirrorController)).GetComponent<BoxCollider>().size = new Vector3(0.2f, 2f, 2f);
+        emitter.GetComponent<LightLaserController>().Activate();
+
+        Engine.Step(2);
+        Assert.Equal(4, emitter.GetComponent<LineRenderer>().positionCount);
+    }
+
+    [Fact]
     public void ATimerCountsDownOnItsLabelThenDeploysItsBridgeAndRearmsItsSwitchWhichRetractsItNextTime()
     {
         LoadLevel(1);
