@@ -176,6 +176,11 @@ public class ActivateButtonQTController : MonoBehaviour
 
 	public void OkPressed()
 	{
+		// A press after the win, while it closes, changes nothing.
+		if (won)
+		{
+			return;
+		}
 		if (valuesAreOk)
 		{
 			OnCorrectCombination();

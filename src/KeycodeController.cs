@@ -423,6 +423,13 @@ public class KeycodeController : MonoBehaviour
 	
 	public void OnLeaveButton()
 	{
+		// Once the right code is closing the keypad, leaving would reopen the switch that the win
+		// keeps blocked.
+		if(this.IsInvoking("Win") || this.IsInvoking("KillKeypad"))
+		{
+			return;
+		}
+		
 		this.GetComponent<Animation>()["ShowKeycodeMinigame"].time = this.GetComponent<Animation>()["ShowKeycodeMinigame"].length;
     	this.GetComponent<Animation>()["ShowKeycodeMinigame"].speed = -1;
     	this.GetComponent<Animation>().Play("ShowKeycodeMinigame");

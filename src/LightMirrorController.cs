@@ -11,8 +11,11 @@ public class LightMirrorController : MonoBehaviour
 	
 	public void Activate()
 	{
-		// The sign flips every call, so two activations return it to where it started.
-		UITweener tweener = TweenRotation.Begin(this.gameObject, 1.0f, Quaternion.Euler(0, this.transform.eulerAngles.y + (this.turnedOnce ? -90 : 90), 0));
+		// The sign flips every call, so two activations return it to where it started. A turn still
+		// under way counts from its target, not from the angle it has reached.
+		TweenRotation turning = this.GetComponent<TweenRotation>();
+		float y = turning != null ? turning.to.y : this.transform.eulerAngles.y;
+		UITweener tweener = TweenRotation.Begin(this.gameObject, 1.0f, Quaternion.Euler(0, y + (this.turnedOnce ? -90 : 90), 0));
 		tweener.method = UITweener.Method.EaseInOut;
 		this.turnedOnce = !this.turnedOnce;
 		

@@ -80,7 +80,7 @@ public class TimerScript : MonoBehaviour {
 	}
 
 	void UpdateCounter(){
-		currentTime -= 1;
+		currentTime = Mathf.Max(currentTime - 1, 0);
 
 		text.text = currentTime.ToString();
 	}
