@@ -281,7 +281,7 @@ public class InGameUIManager : MonoBehaviour {
             // than queuing a second display.
             if (!string.IsNullOrEmpty(key) && currentObjectiveKey == key && accomplished) {
                 objectiveCheckbox.value = true;
-                objectiveLabel.color = currentObjectiveColor;
+                objectiveLabel.color = accomplishedObjectiveColor;
             }
 
 			if (!string.IsNullOrEmpty (key) && currentObjectiveKey != key && accomplished) {
@@ -304,7 +304,7 @@ public class InGameUIManager : MonoBehaviour {
 			if (!string.IsNullOrEmpty(key) && currentObjectiveKey == key && accomplished || 
 				!string.IsNullOrEmpty(keyToAccomplish) && currentObjectiveKey == keyToAccomplish) {
 				objectiveCheckbox.value = true;
-				objectiveLabel.color = currentObjectiveColor;
+				objectiveLabel.color = accomplishedObjectiveColor;
 			}
 
 			if (!string.IsNullOrEmpty (key) && currentObjectiveKey != key && accomplished) {
@@ -377,13 +377,13 @@ public class InGameUIManager : MonoBehaviour {
 			yield return new WaitForSeconds(objectiveTransitionTime);
 			objectiveObject.SetActive(false);
 			objectiveDisplayed = false;
+		}
 
-			// The pending routine is started only after objectiveDisplayed is cleared, so its own
-			// checks see an empty slot.
-			if (nextObjectiveRoutine != null) {
-				StartCoroutine(nextObjectiveRoutine);
-				nextObjectiveRoutine = null;
-			}
+		// The pending routine is started only after objectiveDisplayed is cleared, so its own
+		// checks see an empty slot, also after a routine that only ticked the previous objective.
+		if (nextObjectiveRoutine != null) {
+			StartCoroutine(nextObjectiveRoutine);
+			nextObjectiveRoutine = null;
 		}
     }
 
@@ -833,10 +833,10 @@ public class InGameUIManager : MonoBehaviour {
         else {
 			dialogController.UnPause ();
 			enabled = true;
-			// The flag is never cleared here, so the subtitle object comes back on every later
-			// unpause too.
+			// The flag is cleared here, so only the subtitle hidden by this pause comes back.
 			if (hadSubtitleBeforePause)
 				subtitlesObj.gameObject.SetActive (true);
+			hadSubtitleBeforePause = false;
 		}
 	}
 

@@ -301,6 +301,9 @@ public class MenuScript : MonoBehaviour
 				{
 					wallpaperOk.SetActive(false);
 					showDonationThankYou = false;
+					// The social platform is ready for sign-in from the menu on. Declining the
+					// explanation turns this off again.
+					playGamesInitialized = true;
 
 					donationsPanel = GameObject.Find("2DGUI/Camera/Anchor/DonationsPanel");
 
@@ -813,8 +816,8 @@ public class MenuScript : MonoBehaviour
 					grabString="Porter";
 					dropString ="Lâcher";
 					objectivesTitleString="Objectif";
-					// French assigns no tutorial strings when usingLeap is true off Android.
-					// Values from the previous language remain.
+					// As in English: touch wording on Android, keyboard or Leap wording elsewhere
+					// depending on usingLeap.
 					if(onAndroid)
 					{
 						movingTutorialString="Utilisez votre pouce gauche pour vous déplacer";
@@ -856,6 +859,7 @@ public class MenuScript : MonoBehaviour
 						pickupString="E\nPrendre";
 
 						generatorString="Réparer";
+						generator2String="Redémarrer";
 						lightLaserString="Allumer";
 						lightLaserRotate="Tourner";
 						bigDoorString="Ouvrir";
@@ -871,7 +875,28 @@ public class MenuScript : MonoBehaviour
 						}
 						else
 						{
-							
+							movingTutorialString="Avancez ou reculez votre main pour vous déplacer";
+							cameraTutorialString="Déplacez votre main à gauche ou à droite pour regarder autour de vous";
+							blocTutorialString="Approchez-vous d'un cube et touchez-le d'un doigt pour le porter";
+
+							bloc2TutorialString="Touchez-le encore d'un doigt pour le lâcher";
+							gunTutorialString="Clic gauche\npour tirer";
+							touchString="Touchez\nActiver";
+							blowTorchTouchString="Touchez\nCouper";
+							pickupString="Touchez\nPrendre";
+
+							generatorString="Réparer";
+							generator2String="Redémarrer";
+							lightLaserString="Allumer";
+							lightLaserRotate="Tourner";
+							bigDoorString="Ouvrir";
+
+							jetPackTutorialString="En l'air, sautez une seconde fois et maintenez Espace pour utiliser le Jet Pack";
+							movingLayerTextString="Avancez ou reculez votre main pour vous déplacer";
+							movingLayerTextString2="Avancez ou reculez votre main pour vous déplacer";
+							cameraLayerTextString="Déplacez votre main à gauche ou à droite pour regarder autour de vous";
+							cameraLayerTextString2="Déplacez votre main à gauche ou à droite pour regarder autour de vous";
+							jumpLayerTextString="Espace\npour Sauter";
 						}
 					}
 					jumpTutorialString="Sautez par-dessus ce laser";
@@ -1606,8 +1631,8 @@ public class MenuScript : MonoBehaviour
 
 		public void LogIn()
 		{
-			// Nothing happens unless Play Games has been initialized. That flag is reset on cancel
-			// and is never set in this class.
+			// Nothing happens unless Play Games has been initialized. That flag is set when the
+			// menu starts and reset on cancel.
 			if(playGamesInitialized){
 				// The callback runs when authentication finishes. Acceptance is stored only on
 				// success, which enables auto sign-in in later sessions.

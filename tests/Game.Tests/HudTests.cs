@@ -148,6 +148,20 @@ public class HudTests : TestHost, System.IDisposable
     }
 
     [Fact]
+    public void AnObjectiveAskedForWhileAnotherIsOnlyTickedComesAfterIt()
+    {
+        LoadLevel(3);
+        GUIController gui = GUIController.Instance;
+        InGameUIManager ui = InGameUIManager.Instance;
+        gui.AccomplishObjective("MoveForward", ""); // ticks it alone, with nothing to show next
+        Engine.Step(30);
+        gui.ActivateObjective("FindAmmo", false);
+        Engine.Step(150); // the tick leaves 2.3 s after it came
+        Assert.True(ui.objectiveObject.activeSelf);
+        Assert.Equal("Find ammo", ui.objectiveLabel.text);
+    }
+
+    [Fact]
     public void TutorialTriggersShowTheirPanelsTheBarsTheLayersAndTheJumpHelpOnATouchScreen()
     {
         Application.platform = RuntimePlatform.IPhonePlayer;

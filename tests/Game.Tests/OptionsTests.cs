@@ -170,6 +170,9 @@ public class OptionsTests : TestHost
             Continue();
             Assert.Equal("French", PlayerPrefs.GetString("Current_Language"));
             Assert.Equal("Porter", MenuScript.grabString);
+            // A desktop's tutorials (Leap wording by default) are French too, not left in English.
+            Assert.StartsWith("Avancez", MenuScript.movingTutorialString);
+            Assert.Equal("Touchez\nActiver", MenuScript.touchString);
         }
         finally { Localization.language = "English"; }
     }

@@ -14,6 +14,7 @@ public class ServicesTests : TestHost, IDisposable
     public ServicesTests()
     {
         MenuController.LoggedIn = false;
+        MenuScript.authenticated = false;
         UnifiedAchievement.unlocked.Clear();
         UnifiedAchievement.increments.Clear();
         Social.achievements.Clear();
@@ -63,6 +64,26 @@ public class ServicesTests : TestHost, IDisposable
         Assert.False(Cloud.Provider.IsSignedIn);
         Assert.Equal(Localization.Get("Guest"), SignInButton.valueLabel.text);
         Assert.Equal(Localization.Get("SignIn"), SignInButton.titleLabel.text);
+    }
+
+    [Fact]
+    public void AcceptingTheSignInExplanationSignsInAndTheNextMenuSignsInByItself()
+    {
+        Application.platform = RuntimePlatform.Android;
+        PutExpansionFile();
+        PlayerPrefsExtensions.SetBool("GPG_GameCenter_Accepted", false);
+        StartMenu();
+        MenuScript script = GameObject.Find("2DGUI").GetComponent<MenuScript>();
+        Assert.True(script.adExplanation.activeSelf);
+        script.OkAdExplanationPressed();
+        Assert.True(MenuScript.authenticated);
+        Assert.Equal(1, PlayerPrefs.GetInt("Has_Accepted_GPG"));
+        script.AchievementsPressed();
+        Assert.Contains("Achievements", Social.overlays);
+
+        MenuScript.authenticated = false; // a later launch
+        StartMenu();
+        Assert.True(MenuScript.authenticated);
     }
 
     [Fact]
