@@ -72,6 +72,7 @@ public class GUIController : MonoBehaviour
     private string tutorialStringToShow; //String to show for the tutorial/help
     private bool showTutorial;
     private float yTutorial;
+    private int yTutorialFrame; //the frame in which the tutorial last slid
     private string activeTutorial;
     public static bool onOptionsMenu = false;
 
@@ -519,7 +520,7 @@ public class GUIController : MonoBehaviour
 
                             screenLayerSkin.label.font = layerScreenTitleFont;
                             screenLayerSkin.label.fontSize = (int)screenSize.x / 34;
-                            screenLayerSkin.label.normal.textColor = new Color(50f, 230f, 50f, 1f);
+                            screenLayerSkin.label.normal.textColor = new Color(50f / 255f, 230f / 255f, 50f / 255f, 1f);
                             GUI.Label(layerTextTitleRect, layerTitleToShow);
 
                             screenLayerSkin.label.font = layerScreenTextFont;
@@ -548,17 +549,19 @@ public class GUIController : MonoBehaviour
             
             // The tutorial is still drawn after it is hidden until it has slid off the bottom. It
             // slides at 120 pixels per second up to three quarters of the screen height. Its
-            // movement is done here in OnGUI, and OnGUI can run more than once per frame, so it
-            // may move faster than that.
+            // movement is done here in OnGUI, which can run more than once per frame, so it moves
+            // only in the first call of a frame.
             if (showTutorial || yTutorial < screenSize.y)
             {
                 GUI.skin = tutorialSkin;
+                float tutorialStep = yTutorialFrame != Time.frameCount ? 120f * Time.deltaTime : 0f;
+                yTutorialFrame = Time.frameCount;
                 if (showTutorial && yTutorial > screenSize.y * 0.75f)
-                    yTutorial -= 120f * Time.deltaTime;
+                    yTutorial -= tutorialStep;
                 else if (showTutorial)
                     yTutorial = screenSize.y * 0.75f;
                 else if (!showTutorial && yTutorial < screenSize.y)
-                    yTutorial += 120f * Time.deltaTime;
+                    yTutorial += tutorialStep;
                 
                 GUI.color = new Color(0.9f, 0.9f, 0.9f, 1f);
                 GUI.Label(new Rect(0f, yTutorial, screenSize.x, screenSize.y / 5.4f), tutorialStringToShow);

@@ -514,6 +514,17 @@ public class MenuController : MonoBehaviour
         Initialize ();
     }
 
+    // A controller destroyed on the way back to the menu takes its sign-in handlers with it.
+    void OnDestroy()
+    {
+        if (m_signInHandlersAdded)
+        {
+            Cloud.Provider.OnInitializeComplete -= CloudOnceInitializeComplete;
+            Cloud.Provider.OnSignInFailed -= CloudOnceSignedInFailed;
+            Cloud.Provider.OnSignedIn -= CloudOnceSignedInSuccess;
+        }
+    }
+
     #region Input Callbacks
 
     public bool m_demo;
@@ -537,10 +548,12 @@ public class MenuController : MonoBehaviour
         DebugMode = m_debug;
         ScreenshotMode = m_screenshotsMode;
 
-        // These lambdas are added on each Initialize and never removed. A second instance would
-        // add duplicate handlers.
-        InputManager.OnDeviceAttached += inputDevice => OnControllerConnectedInControl(inputDevice);
-        InputManager.OnDeviceDetached += inputDevice => OnControllerDisconnectedInControl(inputDevice);
+        // The static handlers are removed before they are added, so a controller made again on
+        // each return to the menu does not add them twice.
+        InputManager.OnDeviceAttached -= OnControllerConnectedInControl;
+        InputManager.OnDeviceDetached -= OnControllerDisconnectedInControl;
+        InputManager.OnDeviceAttached += OnControllerConnectedInControl;
+        InputManager.OnDeviceDetached += OnControllerDisconnectedInControl;
 
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
@@ -790,6 +803,7 @@ public class MenuController : MonoBehaviour
     #region InControl Functions (Controller Management)
 
     private bool m_gameIsQuitting;
+    private bool m_signInHandlersAdded;
     private static MenuController m_instance;
     private GameState m_previousGameState;
     private bool m_pauseRequested;
@@ -2389,8 +2403,8 @@ public class MenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Sign-in is skipped while the expansion file is missing. Each call adds the handlers again,
-    /// so repeated logins call the callbacks more than once.
+    /// Sign-in is skipped while the expansion file is missing. Each call removes the handlers
+    /// before adding them, so repeated logins call the callbacks once; OnDestroy removes them.
     /// </summary>
     public void Login ()
     {
@@ -2402,9 +2416,13 @@ public class MenuController : MonoBehaviour
         GooglePlayGamesCloudProvider.IsGuestUserDefault = false;
         if (!OBB_Missing)
         {
+			Cloud.Provider.OnInitializeComplete -= GetInstance ().CloudOnceInitializeComplete;
+			Cloud.Provider.OnSignInFailed -= GetInstance ().CloudOnceSignedInFailed;
+			Cloud.Provider.OnSignedIn -= GetInstance ().CloudOnceSignedInSuccess;
 			Cloud.Provider.OnInitializeComplete += GetInstance ().CloudOnceInitializeComplete;
 			Cloud.Provider.OnSignInFailed += GetInstance ().CloudOnceSignedInFailed;
 			Cloud.Provider.OnSignedIn += GetInstance ().CloudOnceSignedInSuccess;
+			GetInstance ().m_signInHandlersAdded = true;
 			Cloud.Provider.Initialize (false);
 		}
 	}
