@@ -193,6 +193,12 @@ public class ActivateButtonQTController : MonoBehaviour
 
 	public void OnLeaveButton()
 	{
+		// Once the win is closing the panel, leaving would reopen the switch that the win keeps
+		// locked.
+		if (IsInvoking("Win") || IsInvoking("KillKeypad"))
+		{
+			return;
+		}
 		// Same backward hide as a win, but LeaveNow unlocks the switch again.
 		GetComponent<Animation>()["ShowKeycodeMinigame"].time = GetComponent<Animation>()["ShowKeycodeMinigame"].length;
 		GetComponent<Animation>()["ShowKeycodeMinigame"].speed = -1f;

@@ -190,8 +190,10 @@ public class KineScript : MonoBehaviour {
 
             if (allOn)
             {
-                // Play is delayed by 0.2 seconds, and the flag remembers that every switch was on.
-                Invoke("Play", 0.2f);
+                // Play is delayed by 0.2 seconds, once when every switch becomes on, and the flag
+                // remembers that every switch was on.
+                if (!allBlocSwitchesOn)
+                    Invoke("Play", 0.2f);
                 allBlocSwitchesOn = true;
             }
             else if (allBlocSwitchesOn)
