@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using VideoControlMode = UnityEngine.FullScreenMovieControlMode;
-using VideoScalingMode = UnityEngine.FullScreenMovieScalingMode;
 
 /// <summary>
 /// Runs the tree ending. After a fade it shows the rear device camera, or the full-screen video
@@ -128,7 +126,7 @@ public class DeviceCameraController : MonoBehaviour
 		
         Handheld.PlayFullScreenMovie(
             "Final_Video.mp4", Color.black,
-            VideoControlMode.Hidden, VideoScalingMode.Fill);
+            FullScreenMovieControlMode.Hidden, FullScreenMovieScalingMode.Fill);
 
     }
 	
