@@ -91,16 +91,16 @@ public class ActivateButtonQTController : MonoBehaviour
 		// Example: with the connector at 0.5 and tolerance 0.1, both gauges must be in 0.4 to 0.6.
 		if (gauge1.sliderValue >= connector.sliderValue - tolerance && gauge2.sliderValue >= connector.sliderValue - tolerance && gauge1.sliderValue <= connector.sliderValue + tolerance && gauge2.sliderValue <= connector.sliderValue + tolerance)
 		{
-			((Component)gauge1.thumb).GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
-			((Component)gauge2.thumb).GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
-			((Component)connector.thumb).GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
+			gauge1.thumb.GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
+			gauge2.thumb.GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
+			connector.thumb.GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
 			valuesAreOk = true;
 		}
 		else
 		{
-			((Component)gauge1.thumb).GetComponent<UISprite>().color = new Color32(byte.MaxValue, 205, 140, byte.MaxValue);
-			((Component)gauge2.thumb).GetComponent<UISprite>().color = new Color32(byte.MaxValue, 205, 140, byte.MaxValue);
-			((Component)connector.thumb).GetComponent<UISprite>().color = new Color32(byte.MaxValue, 205, 140, byte.MaxValue);
+			gauge1.thumb.GetComponent<UISprite>().color = new Color32(byte.MaxValue, 205, 140, byte.MaxValue);
+			gauge2.thumb.GetComponent<UISprite>().color = new Color32(byte.MaxValue, 205, 140, byte.MaxValue);
+			connector.thumb.GetComponent<UISprite>().color = new Color32(byte.MaxValue, 205, 140, byte.MaxValue);
 			valuesAreOk = false;
 		}
 		if ((MenuController.UsingKeyboardOrController || MenuController.controllerConnected) && !Controls.Instance.GetPause())
@@ -147,9 +147,9 @@ public class ActivateButtonQTController : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("Win!");
 		}
-		((Component)gauge1.thumb).GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
-		((Component)gauge2.thumb).GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
-		((Component)connector.thumb).GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
+		gauge1.thumb.GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
+		gauge2.thumb.GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
+		connector.thumb.GetComponent<UISprite>().color = new Color32(0, 255, 0, byte.MaxValue);
 		gauge1Speed = 0f;
 		gauge2Speed = 0f;
 		won = true;

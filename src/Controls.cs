@@ -1146,7 +1146,7 @@ public class Controls : MonoBehaviour {
 
             Object SoulEffects = Resources.Load("Prefabs/GUI/SoulEffects");
             GameObject soulEffectsObject = null;
-            soulEffectsObject = (GameObject)NGUITools.AddChild(InGameUIManager.Instance.transform.FindChild("Camera/Panel").gameObject, SoulEffects as GameObject);
+            soulEffectsObject = NGUITools.AddChild(InGameUIManager.Instance.transform.FindChild("Camera/Panel").gameObject, SoulEffects as GameObject);
             soulEffectsObject.transform.localPosition = new Vector3(0f, 0f, 1f);
             soulEffectsObject.SetActive(true);
 
@@ -1821,7 +1821,7 @@ public class Controls : MonoBehaviour {
        // A ground probe 1.2 units straight down from the player's pivot, limited to defaultLayer.
        // It finds moving platforms even in frames where the CharacterController does not report a
        // collision.
-       if (Physics.Raycast (ray, out hitInfo, 1.2f, (int)defaultLayer))
+       if (Physics.Raycast (ray, out hitInfo, 1.2f, defaultLayer))
         {
             currentGround = hitInfo.collider.gameObject;
 
@@ -3994,7 +3994,7 @@ public class Controls : MonoBehaviour {
         Object blackScreenUIPrefab = Resources.Load("Prefabs/GUI/Black");
         GameObject blackScreenUI = null;
 
-        blackScreenUI = (GameObject)NGUITools.AddChild(InGameUIManager.Instance.transform.FindChild("Camera/Panel").gameObject, blackScreenUIPrefab as GameObject);
+        blackScreenUI = NGUITools.AddChild(InGameUIManager.Instance.transform.FindChild("Camera/Panel").gameObject, blackScreenUIPrefab as GameObject);
         blackScreenUI.transform.localPosition = new Vector3(0f, 0f, 1f);
         blackScreenUI.SetActive(false);
         blackScreenUI.SetActive(true);

@@ -21,7 +21,7 @@ public class FpsCounter : MonoBehaviour
 		frame++;
 		// Real time ignores time scale. The frame count over just over a second is shown as is, so
 		// it is a whole number.
-		if ((double)Time.realtimeSinceStartup - frameStartTime > 1.0)
+		if (Time.realtimeSinceStartup - frameStartTime > 1.0)
 		{
 			fps = frame;
 			frame = 0;

@@ -445,26 +445,26 @@ public class GUIController : MonoBehaviour
                     Joystick joy = joysticks[i];
                     if (joy.drawing == true)
                     {
-                        float centerX = (float)(joy.centerPos.x - (float)(screenSize.x * 0.1f * joy.scaleCenter * 0.5f));
+                        float centerX = joy.centerPos.x - (screenSize.x * 0.1f * joy.scaleCenter * 0.5f);
                         // GUI rects grow downward from the top while touch positions grow upward
                         // from the bottom, so Y is flipped with screenSize.y minus the touch Y.
                         // Knob and base sizes are a tenth of the screen width times their scale,
                         // so on a 1920 wide screen with scale 1 the base is 192 pixels and is
                         // shifted back by 96 to centre it on the touch.
-                        float centerY = (float)(screenSize.y - joy.centerPos.y - (float)(screenSize.x * 0.1f * joy.scaleCenter * 0.5f));
+                        float centerY = screenSize.y - joy.centerPos.y - (screenSize.x * 0.1f * joy.scaleCenter * 0.5f);
 
-                        float dynamicX = (float)(joy.dynamicPos.x - (float)(screenSize.x * 0.1f * joy.scaleDynamic * 0.5f));
+                        float dynamicX = joy.dynamicPos.x - (screenSize.x * 0.1f * joy.scaleDynamic * 0.5f);
                         // The knob may trail the base by dynamicRadius on the low side but lead it
                         // by twice that on the high side. With a radius of 20 and centerX 300, the
                         // knob's left edge stays between 280 and 340.
-                        float dynamicAuxX = Mathf.Clamp(dynamicX, centerX - (float)(joy.dynamicRadius), centerX + joy.dynamicRadius * 2.0f);
+                        float dynamicAuxX = Mathf.Clamp(dynamicX, centerX - joy.dynamicRadius, centerX + joy.dynamicRadius * 2.0f);
                         if (dynamicAuxX < 0)
                         {
                             dynamicAuxX = 0;
                         }
 
-                        float dynamicY = (float)(screenSize.y - joy.dynamicPos.y - (float)(screenSize.x * 0.1f * joy.scaleDynamic * 0.5f));
-                        float dynamicAuxY = Mathf.Clamp(dynamicY, centerY - (float)(joy.dynamicRadius), centerY + joy.dynamicRadius * 2.0f);
+                        float dynamicY = screenSize.y - joy.dynamicPos.y - (screenSize.x * 0.1f * joy.scaleDynamic * 0.5f);
+                        float dynamicAuxY = Mathf.Clamp(dynamicY, centerY - joy.dynamicRadius, centerY + joy.dynamicRadius * 2.0f);
                         if (dynamicAuxY < 0)
                         {
                             dynamicAuxY = 0;

@@ -275,7 +275,7 @@ public class MenuScript : MonoBehaviour
 				{
 					processingMessage.SetActive(false);
 				}
-				Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+				Screen.sleepTimeout = SleepTimeout.NeverSleep;
 				wallpapersUnloacked=false;
 				if(Application.platform == RuntimePlatform.Android)
 				{

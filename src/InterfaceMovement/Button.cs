@@ -14,7 +14,7 @@ namespace InterfaceMovement {
 		
 		void Update()
 		{
-			ButtonManager manager = transform.parent.GetComponent<ButtonManager>() as ButtonManager;
+			ButtonManager manager = transform.parent.GetComponent<ButtonManager>();
 			
 			bool isFocused = (manager.focusedButton == this);
 			

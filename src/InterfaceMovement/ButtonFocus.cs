@@ -6,7 +6,7 @@ namespace InterfaceMovement {
 	{
 		void Update()
 		{
-			ButtonManager manager = transform.parent.GetComponent<ButtonManager>() as ButtonManager;
+			ButtonManager manager = transform.parent.GetComponent<ButtonManager>();
 			Button button = manager.focusedButton;
 			
 			// Slides toward the focused button at 10 units per second.
