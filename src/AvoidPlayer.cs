@@ -46,7 +46,6 @@ public class AvoidPlayer : MonoBehaviour {
 			// Distance is measured at the box's height, so the player's vertical position is
 			// ignored.
 			Vector3 playerFloorPos = new Vector3 (playerPos.x, transform.position.y, playerPos.z);
-			Vector3 localPos = transform.position;
 
                 if (Vector3.Distance(transform.position, playerFloorPos) < m_distanceToKeep)
                 {

@@ -213,8 +213,7 @@ public class BlocScript : MonoBehaviour
             // Parented to the hand so the tween moves local position to zero in 0.2 s;
             // OnCubeInHands restores the parent.
             transform.parent = handTrans;
-            Vector3 hola = Vector3.zero;
-            UITweener uitween = TweenPosition.Begin(this.gameObject,0.2f,hola);
+            UITweener uitween = TweenPosition.Begin(this.gameObject,0.2f,Vector3.zero);
             transform.rotation = rotT;
             EventDelegate.Set(uitween.onFinished,OnCubeInHands);
 

@@ -2599,9 +2599,6 @@ public class Controls : MonoBehaviour {
 
 	            if (Application.isMobilePlatform && !MenuController.controllerConnected)
 	            {
-
-	                bool multiplyBySpeed = true;
-
 		            // Forward speed when the finger is above where it landed, backward speed
 		            // otherwise. The bounds checks guard the finger id, which is -1 after a reset.
 		            if (fingerDownPos != null
@@ -2617,7 +2614,6 @@ public class Controls : MonoBehaviour {
 		            else
 		            {
 		                movement *= backwardSpeed * ((length - 20) * movementSensitivity) * Time.deltaTime;
-		                multiplyBySpeed = false;
 		            }
 		            
 		            movement = Vector3.ClampMagnitude(movement, forwardSpeed);
@@ -2888,14 +2884,11 @@ public class Controls : MonoBehaviour {
             Quaternion playerRotation = Quaternion.AngleAxis((m_Yaw + m_InitialRotation.x), Vector3.up);
             Quaternion cameraRotation = Quaternion.AngleAxis((m_Pitch - m_InitialRotation.y), Vector3.left);
 
-            Quaternion player = playerRotation;
             // A Lerp with deltaTime * 20 closes about a third of the gap each frame at 60 fps,
             // which smooths rotation changes.
-            this.player.transform.rotation = Quaternion.Lerp(this.player.transform.rotation, player, Time.deltaTime * 20f);
+            this.player.transform.rotation = Quaternion.Lerp(this.player.transform.rotation, playerRotation, Time.deltaTime * 20f);
             // Camera only rotation on the X value
-            Quaternion camera = cameraRotation;
-            
-            gameCamera.transform.localRotation = Quaternion.Lerp(gameCamera.transform.localRotation, camera, Time.deltaTime * 20f);
+            gameCamera.transform.localRotation = Quaternion.Lerp(gameCamera.transform.localRotation, cameraRotation, Time.deltaTime * 20f);
             
         }
 
@@ -2919,11 +2912,7 @@ public class Controls : MonoBehaviour {
     }
    public float GetPlayerInducedHorizontalSpeed()
     {
-        float speed = 0f;
-
-        speed = new Vector3(CurrentPlayerInducedMovement.x, 0, CurrentPlayerInducedMovement.z).magnitude;
-
-        return speed;
+        return new Vector3(CurrentPlayerInducedMovement.x, 0, CurrentPlayerInducedMovement.z).magnitude;
     }
     /// <summary>
     /// The flower is placed 1.2 ahead and 1 below the player, then dropped onto whatever is below
@@ -4047,9 +4036,6 @@ public class Controls : MonoBehaviour {
 			MenuController.GetInstance().SetIsInChapterMode(false);
 		}
 		
-		int previousLevel = 1;
-
-        int previousTotalTime = 0;
         PlayerPrefs.SetString("Last_Checkpoint", "Start");
         PlayerPrefs.SetString("Has_BlowTorch", "No");
         PlayerPrefs.SetString("SoulEffectsActive", "No");
@@ -4191,8 +4177,7 @@ public class Controls : MonoBehaviour {
     public AudioClip GetRandomReloadSound()
     {
         // Random.Range with int values excludes the top, so this picks Reload1 or Reload2.
-        AudioClip sound = Resources.Load("Reload" + Random.Range(1, 3)) as AudioClip;
-        return sound;
+        return Resources.Load("Reload" + Random.Range(1, 3)) as AudioClip;
     }
 
     public AudioClip GetRandomHealSound()
@@ -5281,8 +5266,6 @@ public class Controls : MonoBehaviour {
 	/// </summary>
 	IEnumerator RemoveSoulEffectsRoutine()
 	{
-        Transform _tBlack = InGameUIManager.Instance.transform.FindChild("Camera/Panel/SoulEffects(Clone)/Black");
-        GameObject black = null;
         Transform SoulEffects = InGameUIManager.Instance.transform.FindChild("Camera/Panel/SoulEffects(Clone)");
 		if (SoulEffects != null)
 		{

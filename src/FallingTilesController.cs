@@ -42,7 +42,6 @@ public class FallingTilesController : MonoBehaviour {
 		for(int i = 0; i < m_animationsToPlay.Length; i++)
 		{
 			Animation currentAnimation = m_animationsToPlay[i];
-			AnimationClip currentClip = currentAnimation.clip;
 
 			//On joue l'animation correspondante
 			currentAnimation.Play();

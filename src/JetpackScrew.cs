@@ -72,8 +72,6 @@ public class JetpackScrew : MonoBehaviour
 			Vector3 currentMouseVector = this.minigameCam.ScreenToWorldPoint(Input.mousePosition);
 			currentMouseVector.z = this.transform.position.z;
 			
-			Vector3 currentVector = currentMouseVector - this.transform.position;
-			
 			this.transform.Rotate(new Vector3(0, 0, this.rotationSpeed * Time.deltaTime * (delta.x < 0 ? 1 : -1 )));
 			// Left drag grows the scale by 0.4 per second; right drag shrinks it, giving the look
 			// of the screw backing out.

@@ -503,9 +503,7 @@ public class MenuController : MonoBehaviour
     /// </summary>
     public string GetMobilePlatformSuffix()
     {
-        string platformSuffix = "_Android";
-
-        return platformSuffix;
+        return "_Android";
     }
 
 

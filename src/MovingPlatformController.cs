@@ -92,10 +92,6 @@ public class MovingPlatformController : MonoBehaviour {
 										charController.Move(currentVelocity);
 									}
 								}
-								float vel = 0;
-								if(transform.position.y != lastposition.y && charController.isGrounded) {
-									vel = (transform.position.y - lastposition.y);
-								}
 							}
 
 							if(killzone != null) {

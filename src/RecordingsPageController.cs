@@ -113,7 +113,6 @@ public class RecordingsPageController : MonoBehaviour {
 				delay = 0.21f;
 			}
 
-			GameObject newTabGO = null;
 			switch (_newTab) {
 			case Tabs.CHAPTER1:
 				currentTabIndex=0;

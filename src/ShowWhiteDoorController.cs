@@ -19,8 +19,7 @@ public class ShowWhiteDoorController : MonoBehaviour {
 		envCam.farClipPlane = 500;
 	}
 	public void ShowWhiteDoor () {
-		string[] orders = dialogs;
-		InGameUIManager.Instance.PlayDialog(orders, 0f, true, false);
+		InGameUIManager.Instance.PlayDialog(dialogs, 0f, true, false);
 		endCheckpoint.SetActive(true);
 		whiteDoor.SetActive(true);
 		wellies.SetActive(true);

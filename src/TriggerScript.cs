@@ -17,14 +17,12 @@ public class TriggerScript : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		enabled = false;
-		int j = 0;
 		foreach(GameObject go in objectsToActivate) {
 			if(go != null) {
 				if(go.tag == "Waypoints" || (go.transform.parent != null && go.transform.parent.name == "Waypoints")) {
 					Debug.LogError(go.name + " must be a GameObject! Here, it's a Waypoint!");
 				}
 			}
-			j++;
 		}
 	}
 }
