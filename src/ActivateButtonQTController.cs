@@ -118,16 +118,16 @@ public class ActivateButtonQTController : MonoBehaviour
 		// slider per second in unscaled time.
 		if (!Controls.Instance.GetPause() && connector != null && !won)
 		{
-			float num = 0f;
+			float connectorSpeed = 0f;
 			if (InControlSingleton.playerActions.Move.Value.x < 0f)
 			{
-				num = -0.5f;
+				connectorSpeed = -0.5f;
 			}
 			else if (InControlSingleton.playerActions.Move.Value.x > 0f)
 			{
-				num = 0.5f;
+				connectorSpeed = 0.5f;
 			}
-			connector.value += num * Time.unscaledDeltaTime;
+			connector.value += connectorSpeed * Time.unscaledDeltaTime;
 		}
 	}
 
@@ -222,17 +222,16 @@ public class ActivateButtonQTController : MonoBehaviour
 		Controls.Instance.SetInMinigame(false);
 		// A null entry in onWin throws here. Inactive targets are enabled before they get
 		// Activate.
-		GameObject[] array = onWin;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject target in onWin)
 		{
-			if (!gameObject.active)
+			if (!target.active)
 			{
-				gameObject.SetActive(true);
+				target.SetActive(true);
 			}
-			gameObject.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
-			if (gameObject.GetComponent<KineScript>() != null)
+			target.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
+			if (target.GetComponent<KineScript>() != null)
 			{
-				gameObject.GetComponent<KineScript>().Play();
+				target.GetComponent<KineScript>().Play();
 			}
 		}
 		if (destroyOnWin)

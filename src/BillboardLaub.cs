@@ -14,10 +14,10 @@ public class BillboardLaub : MonoBehaviour
 
 	private void Update()
 	{
-		Vector3 vector = mainCamTransform.position - cachedTransform.position;
+		Vector3 toCamera = mainCamTransform.position - cachedTransform.position;
 		// Keeping only the height difference puts the look target level with this object, so it
 		// turns about Y only.
-		vector.x = (vector.z = 0f);
-		cachedTransform.LookAt(mainCamTransform.position - vector);
+		toCamera.x = (toCamera.z = 0f);
+		cachedTransform.LookAt(mainCamTransform.position - toCamera);
 	}
 }

@@ -3044,16 +3044,16 @@ public class Controls : MonoBehaviour {
             {
                 for (int i = 0; i < triggerToActivateScript.objectsToDestroy.Length; ++i)
                 {
-                    GameObject objectToEnable = triggerToActivateScript.objectsToDestroy[i];
-                    if (objectToEnable != null)
+                    GameObject objectToDestroy = triggerToActivateScript.objectsToDestroy[i];
+                    if (objectToDestroy != null)
                     {
-                        Destroy(objectToEnable, triggerToActivateScript.delay);
+                        Destroy(objectToDestroy, triggerToActivateScript.delay);
 
-                        if (objectToEnable.name == "ActivateTrigger")
+                        if (objectToDestroy.name == "ActivateTrigger")
 						{
-							if (objectToEnable.transform.parent != null)
+							if (objectToDestroy.transform.parent != null)
 							{
-								objectToEnable.transform.parent.SendMessage("OnTriggerDeactivated", SendMessageOptions.DontRequireReceiver);
+								objectToDestroy.transform.parent.SendMessage("OnTriggerDeactivated", SendMessageOptions.DontRequireReceiver);
 							}
                         }
                     }
@@ -3167,9 +3167,9 @@ public class Controls : MonoBehaviour {
                                 }
                                 else
                                 {
-                                    foreach(GameObject obj in script.kineEvents)
+                                    foreach(GameObject kineEvent in script.kineEvents)
                                     {
-                                        obj.SendMessageUpwards("Activate", SendMessageOptions.DontRequireReceiver);
+                                        kineEvent.SendMessageUpwards("Activate", SendMessageOptions.DontRequireReceiver);
                                     }
                                 }
                             }
@@ -3255,44 +3255,44 @@ public class Controls : MonoBehaviour {
             
             if (triggerToActivateScript.objectsToDeactivate.Length > 0)
             {
-                foreach (GameObject obj in triggerToActivateScript.objectsToDeactivate)
+                foreach (GameObject objectToDeactivate in triggerToActivateScript.objectsToDeactivate)
                 {
-                    if (obj != null)
+                    if (objectToDeactivate != null)
                     {
-                        if (obj.GetComponent<OcclusionPortal>() != null)
+                        if (objectToDeactivate.GetComponent<OcclusionPortal>() != null)
                         {
                             // Portals being deactivated toggle at once unless their PlayAnimation
                             // has a positive delay.
-                            if (obj.GetComponent<PlayAnimation>() == null
-                            || (obj.GetComponent<PlayAnimation>() != null && obj.GetComponent<PlayAnimation>().delay <= 0f))
+                            if (objectToDeactivate.GetComponent<PlayAnimation>() == null
+                            || (objectToDeactivate.GetComponent<PlayAnimation>() != null && objectToDeactivate.GetComponent<PlayAnimation>().delay <= 0f))
                             {
-                                obj.GetComponent<OcclusionPortal>().open = !obj.GetComponent<OcclusionPortal>().open;
+                                objectToDeactivate.GetComponent<OcclusionPortal>().open = !objectToDeactivate.GetComponent<OcclusionPortal>().open;
                             }
                         }
                         else if (triggerToActivateScript.delay == 0f)
                         {
                         	//Play Animation
-			                if (obj != null && obj.GetComponent<PlayAnimation>() != null)
+			                if (objectToDeactivate != null && objectToDeactivate.GetComponent<PlayAnimation>() != null)
 			                {
-			                    obj.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
+			                    objectToDeactivate.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
 			                }
-                             else if (obj != null)
+                             else if (objectToDeactivate != null)
                         	{
-							    obj.SetActive(false);                        		
+							    objectToDeactivate.SetActive(false);                        		
                         	}
                             
                         }
                         else
                         {
-                            obj.SetActive(false, triggerToActivateScript.delay);
+                            objectToDeactivate.SetActive(false, triggerToActivateScript.delay);
                         }
                         
 
-                        if (obj.name == "ActivateTrigger")
+                        if (objectToDeactivate.name == "ActivateTrigger")
 						{
-							if (obj.transform.parent != null)
+							if (objectToDeactivate.transform.parent != null)
 							{
-									obj.transform.parent.SendMessage("OnTriggerDeactivated", SendMessageOptions.DontRequireReceiver);
+									objectToDeactivate.transform.parent.SendMessage("OnTriggerDeactivated", SendMessageOptions.DontRequireReceiver);
 							}
                         }
                     }

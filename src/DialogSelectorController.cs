@@ -30,9 +30,9 @@ public class DialogSelectorController : MonoBehaviour
 
         // The unlock flag is keyed on the first clip's name plus _PickedUp. m_unlocked is never
         // reset here, so once set it stays set.
-        string toupper = clips[0].name + "_PickedUp";
+        string pickedUpKey = clips[0].name + "_PickedUp";
 
-        if (PlayerPrefs.HasKey(toupper) && PlayerPrefs.GetInt(toupper) == 1) m_unlocked = true;
+        if (PlayerPrefs.HasKey(pickedUpKey) && PlayerPrefs.GetInt(pickedUpKey) == 1) m_unlocked = true;
 
         if (m_unlocked)
         {
@@ -67,25 +67,25 @@ public class DialogSelectorController : MonoBehaviour
             isPlaying = true;
             m_playIcon.gameObject.SetActive(true);
 			
-            float waited = 0;
-            string[] holder = new string[clips.Count];
+            float totalLength = 0;
+            string[] clipNames = new string[clips.Count];
 			
             for (int i = 0; i < clips.Count; i++)
             {
-                holder[i] = clips[i].name;
+                clipNames[i] = clips[i].name;
                 // The total clip length sets how long the menu music stays lowered; clips of 4 s
                 // and 6 s lower it for 10 s.
-                waited += clips[i].length;
+                totalLength += clips[i].length;
             }
 
             InGameUIManager.Instance.enabled = true;
-            InGameUIManager.Instance.PlayDialog(holder, 0, true, false, true);
-            m_StopDialogRoutine = StopDialogRoutine(waited);
+            InGameUIManager.Instance.PlayDialog(clipNames, 0, true, false, true);
+            m_StopDialogRoutine = StopDialogRoutine(totalLength);
             StartCoroutine(m_StopDialogRoutine);
 			
 			
             if (MenuController.GetInstance() != null)
-                MenuController.GetInstance().ReduceMenuMusicVolume(0.2F, waited);
+                MenuController.GetInstance().ReduceMenuMusicVolume(0.2F, totalLength);
         }
         else
         {

@@ -787,8 +787,8 @@ public class InGameUIManager : MonoBehaviour {
         else {
             GameObject tempObject = new GameObject();
             tempObject.name = "Delayed_" + clipNames[0];
-            DelayedDialog temp = tempObject.AddMissingComponent<DelayedDialog>();
-            temp.StartDelayedDialog(clipNames, delay, canRepeat, isReplay, interrupt);
+            DelayedDialog delayedDialog = tempObject.AddMissingComponent<DelayedDialog>();
+            delayedDialog.StartDelayedDialog(clipNames, delay, canRepeat, isReplay, interrupt);
 		}
 	}
 

@@ -19,11 +19,11 @@ public class JetPack : MonoBehaviour {
 	public void Pickup(){
 		
 		enabled = false;
-		string[] test = new string[2];
-		test[0] = "JetPackPickup1";
-		test[1] = "JetPackPickup2";
+		string[] dialogNames = new string[2];
+		dialogNames[0] = "JetPackPickup1";
+		dialogNames[1] = "JetPackPickup2";
 		// Dialog plays before the object is destroyed, with no delay, no repeat and no interrupt.
-		Controls.Instance.PlayDialog(test, 0f, false, false);
+		Controls.Instance.PlayDialog(dialogNames, 0f, false, false);
 		Trollpants.CloudOnce.Achievements.jetpack.Unlock();
 		controlScript.ActivateJetPack (true);
 		Destroy (gameObject);

@@ -75,9 +75,9 @@ public class JetpackScrew : MonoBehaviour
 			this.transform.Rotate(new Vector3(0, 0, this.rotationSpeed * Time.deltaTime * (delta.x < 0 ? 1 : -1 )));
 			// Left drag grows the scale by 0.4 per second; right drag shrinks it, giving the look
 			// of the screw backing out.
-			float addedRotation = (delta.x < 0 ? 1 : -1 ) * Time.deltaTime * 0.400f;
+			float addedScale = (delta.x < 0 ? 1 : -1 ) * Time.deltaTime * 0.400f;
 			
-			this.targetScale = new Vector3(this.transform.localScale.x + addedRotation, this.transform.localScale.y + addedRotation, this.transform.localScale.z);
+			this.targetScale = new Vector3(this.transform.localScale.x + addedScale, this.transform.localScale.y + addedScale, this.transform.localScale.z);
 
 			// Tightening at or below the starting scale is refused: scale stays and this frame's
 			// rotation is reverted, so rotationDone does not drop either.
@@ -124,9 +124,9 @@ public class JetpackScrew : MonoBehaviour
 			{
 				this.transform.Rotate(new Vector3(0, 0, this.resistance * Time.deltaTime));
 				
-				float addedRotation = Time.deltaTime * 0.05f;
+				float addedScale = Time.deltaTime * 0.05f;
 				
-				this.targetScale = new Vector3(this.transform.localScale.x - addedRotation, this.transform.localScale.y - addedRotation, this.transform.localScale.z);
+				this.targetScale = new Vector3(this.transform.localScale.x - addedScale, this.transform.localScale.y - addedScale, this.transform.localScale.z);
 				
 				this.transform.localScale = this.targetScale;	
 				

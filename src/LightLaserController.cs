@@ -112,17 +112,17 @@ public class LightLaserController : MonoBehaviour
                     // are only looked at on the final, non-mirror hit.
                     if(transformIndex + 1 == this.hitTransforms.Count)
                     {
- 						InterrupteurController isSwitch = this.HitInfo.collider.GetComponent<InterrupteurController>();
-                   		if(m_currentSwitchInActivation != null && isSwitch == null)
+ 						InterrupteurController hitSwitch = this.HitInfo.collider.GetComponent<InterrupteurController>();
+                   		if(m_currentSwitchInActivation != null && hitSwitch == null)
            		        {
   							m_currentSwitchInActivation = null;
 							m_wait = 0.0f;
            		        }
            		        // The countdown starts only for a not yet activated switch and is not
            		        // restarted while the same switch stays hit.
-           		        if(isSwitch != null && m_currentSwitchInActivation == null && !isSwitch.activated)
+           		        if(hitSwitch != null && m_currentSwitchInActivation == null && !hitSwitch.activated)
                         {
-                            m_currentSwitchInActivation = isSwitch;
+                            m_currentSwitchInActivation = hitSwitch;
 							m_wait = touchSwitchDelay;
                         }
                     }
